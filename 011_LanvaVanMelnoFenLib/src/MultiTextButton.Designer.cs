@@ -1,0 +1,16 @@
+namespace LanvaVan.MelnoFen.Lib {
+    partial class MultiTextButton {
+        private System.ComponentModel.IContainer components = null;
+
+        protected override void Dispose(bool disposing) {
+            if (disposing && (components != null)) {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        private void InitializeComponent() {
+            this.components = new System.ComponentModel.Container();
+        }
+    }
+}
