@@ -50,7 +50,7 @@ namespace LanvaVan.MelnoFen.Lib
         {
             // Null entries are rejected before anything is added, so Selected can never be a null
             // list entry.
-            if (templates.HasAnyElementIsNull()) { throw new ArgumentException($"{nameof(templates)}.{nameof(templates.HasAnyElementIsNull)}()"); }
+            if (templates.HasAnyElementIsNull()) { throw new ArgumentException($"{nameof(templates)}.{nameof(IEnumerableExtension.HasAnyElementIsNull)}()"); }
 
             _comboBoxReportTemplate.Add(templates);
             // The first template is preselected. An empty sequence gives null, which leaves

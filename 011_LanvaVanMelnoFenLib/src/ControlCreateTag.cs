@@ -1,4 +1,3 @@
-using ptDB;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -248,10 +248,10 @@ namespace LanvaVan.MelnoFen.Lib {
         }
         public delegate int ImageIndex(INumberNameDescriptionObject obj);
         public IEnumerable<INumberNameDescriptionObject> GetChecked() {
-            return from o in _controlList.GetChecked() select (INumberNameDescriptionObject)o;
+            return from INumberNameDescriptionObject o in _controlList.GetChecked() select o;
         }
         public IEnumerable<INumberNameDescriptionObject> GetSelected() {
-            return from o in _controlList.GetSelected() select (INumberNameDescriptionObject)o;
+            return from INumberNameDescriptionObject o in _controlList.GetSelected() select o;
         }
         public List<T> GetValues<T>() where T : class, INumberNameDescriptionObject {
             return _controlList.GetValues<T>();

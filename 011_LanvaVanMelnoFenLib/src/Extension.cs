@@ -3,7 +3,6 @@ using MelnoFen.Kernel;
 using MelnoFen.Kernel.Classes;
 using System.Drawing;
 using System.Windows.Forms;
-using LanvaVan.Common.Interfaces.Extension;
 using LanvaVan.MelnoFen.Lib.Properties;
 
 namespace LanvaVan.MelnoFen.Lib

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using LanvaVan.MelnoFen.Lib.Text;
 
 namespace LanvaVan.MelnoFen.Lib
 {

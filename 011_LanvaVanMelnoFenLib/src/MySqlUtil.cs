@@ -332,6 +332,14 @@ namespace LanvaVan.MelnoFen.Lib
         public const int SB_PAGEUP = 2;
         public const int SB_PAGEDOWN = 3;
 
+        /// <summary> Tastenzustände während Drag and Drop (DragEventArgs.KeyState). </summary>
+        public static class DragDrop
+        {
+            public const int MK_SHIFT = 4;
+            public const int MK_CONTROL = 8;
+            public const int MK_ALT = 0x20;
+        }
+
         [DllImport("user32.dll", CharSet = CharSet.Auto)]
         internal static extern IntPtr SendMessage(IntPtr hWnd, uint msg, IntPtr wParam, IntPtr lParam);
 

@@ -8,7 +8,7 @@ using MelnoFen.Kernel.Classes;
 
 namespace LanvaVan.MelnoFen.Lib {
 
-	public abstract class TemplatePluginContextFunction<T> : Plugin, IPluginContextFunction {
+	public abstract class TemplatePluginContextFunction<T> : Plugin, IPluginContextFunction, IContextExtension {
 
 		public event EventHandler Changed;
 		public event EventHandler<TypedEventArgs<Object>> Demand;

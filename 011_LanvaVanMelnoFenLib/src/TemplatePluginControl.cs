@@ -11,7 +11,7 @@ using MelnoFen.Kernel.Interfaces;
 namespace LanvaVan.MelnoFen.Lib
 {
     /// <summary> Ein Template für Plugins, die auf einem Label oder einer Statusleiste angezeigt werden. (eigentlich __abstract class__) </summary>
-    public abstract class TemplatePluginControl<TControl> : Plugin, IPluginControl<IExtension>
+    public abstract class TemplatePluginControl<TControl> : Plugin, IPluginControl<IExtension>, IExtension
         where TControl : Control, new()
     {
         #region Felder

@@ -11,7 +11,7 @@ namespace LanvaVan.MelnoFen.Lib
     /// oder bearbeitet werden können. </remarks>
     /// <typeparam name="TObject"> Typ, dessen Instanzen vom Plugin angezeigt oder bearbeitet werden können. </typeparam>
     /// <typeparam name="TControl"> Typ des Pullypins. Muss von Control abgeleitet sein. </typeparam>
-    public abstract class TemplatePluginControlContext<TObject, TControl> : TemplatePluginControlEditable<TControl>, IPluginControl<IExtensionContext>
+    public abstract class TemplatePluginControlContext<TObject, TControl> : TemplatePluginControlEditable<TControl>, IPluginControl<IExtensionContext>, IExtensionContext
      where TObject : class, IUserCreatedObject
      where TControl : ControlStandard, new()
     {

@@ -1,5 +1,4 @@
 using MelnoFen.Kernel.Attributes;
-using LanvaVan.Business.BusinessLogic;
 
 namespace LanvaVan.MelnoFen.Lib.Plugins
 {

@@ -90,7 +90,7 @@ namespace MelnoFen.SourceTable.Forms
             SaveFileDialog saveFileDialog = new SaveFileDialog()
             {
                 Title = Text,
-                FileName = (Text + ".xlsx").ToValidFileName().ToValidFileName(),
+                FileName = Util.ToValidFileName(Text + ".xlsx"),
                 Filter = Resources.FileFilterExcel
             };
 

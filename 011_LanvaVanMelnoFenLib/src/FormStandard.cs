@@ -1,0 +1,137 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+
+namespace LanvaVan.MelnoFen.Lib
+{
+    /// <summary>
+    /// Basis der Fenster der Plugins: Menü aus Menüknoten, Statusleiste mit Status, Details,
+    /// Fortschritt und Abbrechen. Die Eigenschaften der Statusleiste dürfen aus jedem Thread gesetzt
+    /// werden.
+    /// </summary>
+    public class FormStandard : Form
+    {
+        private readonly MenuStrip _menuStrip = new MenuStrip { Visible = false };
+        private readonly StatusStrip _statusStrip = new StatusStrip();
+        private readonly ToolStripStatusLabel _labelStatus = new ToolStripStatusLabel { Spring = true, TextAlign = System.Drawing.ContentAlignment.MiddleLeft };
+        private readonly ToolStripStatusLabel _labelDetails = new ToolStripStatusLabel();
+        private readonly ToolStripProgressBar _progressBar = new ToolStripProgressBar { Visible = false };
+        private readonly ToolStripButton _buttonCancel = new ToolStripButton("Abbrechen") { Visible = false };
+        private int _updating;
+
+        /// <summary> Wird für jedes neu erzeugte Fenster ausgelöst. </summary>
+        public static event EventHandler FormCreated;
+
+        /// <summary> Wird ausgelöst, wenn der Benutzer die laufende Aktion abbrechen will. </summary>
+        public event EventHandler Cancel;
+
+        public FormStandard()
+        {
+            _statusStrip.Items.AddRange(new ToolStripItem[] { _labelStatus, _labelDetails, _progressBar, _buttonCancel });
+            _buttonCancel.Click += (sender, e) => Cancel?.Invoke(this, EventArgs.Empty);
+            Controls.Add(_statusStrip);
+            Controls.Add(_menuStrip);
+            MainMenuStrip = _menuStrip;
+            KeyPreview = true;
+            ShowAsMdiChild = true;
+
+            FormCreated?.Invoke(this, EventArgs.Empty);
+        }
+
+        public bool AllowCancellation
+        {
+            get => _buttonCancel.Visible;
+            set => InvokeIfRequired(() => _buttonCancel.Visible = value);
+        }
+
+        public string Details
+        {
+            get => _labelDetails.Text;
+            set => InvokeIfRequired(() => _labelDetails.Text = value);
+        }
+
+        public int Progress
+        {
+            get => _progressBar.Value;
+            set => InvokeIfRequired(() =>
+            {
+                _progressBar.Value = Math.Max(_progressBar.Minimum, Math.Min(_progressBar.Maximum, value));
+                _progressBar.Visible = _progressBar.Value > 0;
+            });
+        }
+
+        public int ProgressMax
+        {
+            get => _progressBar.Maximum;
+            set => InvokeIfRequired(() => _progressBar.Maximum = Math.Max(value, 1));
+        }
+
+        /// <summary> Ob das Fenster im Hauptfenster angedockt angezeigt wird. </summary>
+        public bool ShowAsMdiChild { get; set; }
+
+        public string Status
+        {
+            get => _labelStatus.Text;
+            set => InvokeIfRequired(() => _labelStatus.Text = value);
+        }
+
+        /// <summary> Zeigt die Menüknoten (Unterfunktionen) im Menü des Fensters. </summary>
+        public void Add(IEnumerable<MenuNode> nodes)
+        {
+            // Jedes Fenster erhält eigene Knoten, da ein Menüeintrag nur einem Menü angehören kann.
+            var strip = MenuNode.CreateStrip(nodes.Select(n => n.Clone()).ToList());
+            _menuStrip.Items.AddRange(strip.Items.Cast<ToolStripItem>().ToArray());
+            _menuStrip.Visible = _menuStrip.Items.Count > 0;
+        }
+
+        public virtual void BeginUpdate()
+        {
+            if (_updating++ == 0)
+            {
+                SuspendLayout();
+            }
+        }
+
+        public virtual void EndUpdate()
+        {
+            if (_updating > 0 && --_updating == 0)
+            {
+                ResumeLayout(true);
+            }
+        }
+
+        /// <summary> Wählt das Element im Fenster aus. </summary>
+        public virtual void Select(object element)
+        {
+        }
+
+        /// <summary> Setzt den Fokus auf das Steuerelement mit der Nummer (Strg+1 bis Strg+9). </summary>
+        /// <returns> Ob ein Steuerelement den Fokus erhalten hat. </returns>
+        protected virtual bool SelectControl(int index)
+        {
+            return false;
+        }
+
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            if (e.Modifiers == Keys.Control && e.KeyCode >= Keys.D1 && e.KeyCode <= Keys.D9 && SelectControl(e.KeyCode - Keys.D0))
+            {
+                e.Handled = true;
+            }
+            base.OnKeyDown(e);
+        }
+
+        private void InvokeIfRequired(MethodInvoker action)
+        {
+            if (InvokeRequired)
+            {
+                Invoke(action);
+            }
+            else
+            {
+                action();
+            }
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace LanvaVan.MelnoFen.Lib
+{
+    /// <summary> Ein Objekt mit nachvollziehbarer Änderungsgeschichte. </summary>
+    public interface IHistoryObject
+    {
+    }
+}
