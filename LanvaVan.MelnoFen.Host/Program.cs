@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using LanvaVan.MelnoFen.Lib;
 using MelnoFen.Kernel.Classes;
 
 namespace LanvaVan.MelnoFen.Host
@@ -20,7 +21,15 @@ namespace LanvaVan.MelnoFen.Host
             var kernel = Start(formMain, GetPluginAssemblies(AppDomain.CurrentDomain.BaseDirectory));
             try
             {
-                Application.Run(formMain);
+                // Erst die Datenbank, dann die Anmeldung; wer eins davon abbricht, beendet das Programm.
+                if (kernel.GetPlugin<PluginDbConnection>().Open())
+                {
+                    kernel.GetPlugin<IPluginFunctionLogin>().Login();
+                    if (kernel.GetPlugin<IPluginAuth>().Current != null)
+                    {
+                        Application.Run(formMain);
+                    }
+                }
             }
             finally
             {

@@ -1,9 +1,10 @@
 namespace LanvaVan.MelnoFen.Lib
 {
-    /// <summary> Eine einem Benutzer erteilte Berechtigung auf einen Pfad. </summary>
-    public class Authorization
+    /// <summary> Eine einem Benutzer erteilte Berechtigung auf einen Pfad; sie gilt auch für alle Pfade darunter. </summary>
+    public class Authorization : UserDeletableObject
     {
         public Authorization(User user, string path)
+            : base((IUserDeletableObject)null)
         {
             Condition.ArgumentIsNotNull(user, "user");
             Condition.ArgumentIsNotNull(path, "path");

@@ -260,6 +260,10 @@ namespace LanvaVan.MelnoFen.Lib
             {
                 this._comboBoxDatabase.Text = savedValue;
             }
+
+            // The list decides whether the database exists, so listeners re-check even when the
+            // text stayed the same.
+            OnChanged();
         }
 
         #endregion Private Members

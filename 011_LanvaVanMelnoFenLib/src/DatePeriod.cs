@@ -18,6 +18,13 @@ namespace LanvaVan.MelnoFen.Lib
 
         public DateTime End { get; }
 
+        /// <summary> Das Kalenderquartal vor dem Quartal des Datums. </summary>
+        public static DatePeriod GetPreviousQuarter(DateTime date)
+        {
+            var begin = new DateTime(date.Year, (date.Month - 1) / 3 * 3 + 1, 1).AddMonths(-3);
+            return new DatePeriod("Vorquartal", begin, begin.AddMonths(3).AddDays(-1));
+        }
+
         public string ToShortString()
         {
             return Begin.ToShortDateString() + " - " + End.ToShortDateString();

@@ -2,7 +2,7 @@ using MelnoFen.Kernel.Interfaces;
 
 namespace LanvaVan.MelnoFen.Lib
 {
-    /// <summary> Speichert Position und Größe von Fenstern. </summary>
+    /// <summary> Der Dienst für die Fenstergrenzen; die Plugins fordern ihn nur an. </summary>
     public interface IPluginSettingBounds : IPlugin
     {
     }

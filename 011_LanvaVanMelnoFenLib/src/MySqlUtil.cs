@@ -78,6 +78,17 @@ namespace LanvaVan.MelnoFen.Lib
                 "REPLICATION CLIENT"
             };
 
+        /// <summary>
+        /// Migration scripts create and change tables and write the migration entry.
+        /// </summary>
+        private static readonly string[]
+            _MigrationPrivileges = {
+                "CREATE",
+                "ALTER",
+                "INDEX",
+                "INSERT"
+            };
+
         #endregion
 
         #region [Public] {Methods}
@@ -171,6 +182,13 @@ namespace LanvaVan.MelnoFen.Lib
             // The flag is stored as the text "true" or "false", not as a numeric boolean.
             command.Parameters.AddWithValue(_SQL_PARAMETER_INTERMEDIATE_CAN_ACCEPT, migration.IntermediateCanAccept.ToStringLower());
             return command;
+            }
+
+        public static MySqlConnection CreateMigrationConnection(DatabaseConnectionInfo connectionInfo)
+            {
+            Condition.ArgumentIsNotNull(connectionInfo, "connectionInfo");
+
+            return CreateConnection(connectionInfo, _MigrationPrivileges, Resources.ActionNameMigration);
             }
 
         public static MySqlConnection CreateRestoreConnection(DatabaseConnectionInfo connectionInfo)

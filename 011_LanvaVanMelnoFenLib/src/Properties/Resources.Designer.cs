@@ -74,6 +74,15 @@ namespace LanvaVan.MelnoFen.Lib.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Datenbankaktualisierung.
+        /// </summary>
+        public static string ActionNameMigration {
+            get {
+                return ResourceManager.GetString("ActionNameMigration", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Wiederherstellung.
         /// </summary>
         public static string ActionNameRestore {
