@@ -1,0 +1,51 @@
+using System;
+using LanvaVan.MelnoFen.Host;
+using LanvaVan.MelnoFen.Lib;
+using MelnoFen.Kernel.Classes;
+using MySql.Data.MySqlClient;
+
+namespace LanvaVan.Tests
+{
+    /// <summary> The program's plugins on a new, empty test database (see db.sh), brought up to date and opened. </summary>
+    public class DatabaseFixture : IDisposable
+    {
+        public static readonly DatabaseConnectionInfo Info = new DatabaseConnectionInfo("test", "lanvavan_test", "127.0.0.1", 3306, "lanvavan", "LanvaVan-2026");
+
+        public DatabaseFixture()
+        {
+            Execute("DROP DATABASE IF EXISTS lanvavan_test; CREATE DATABASE lanvavan_test CHARACTER SET utf8mb4");
+            Kernel = Program.Start(new FormMain(), new[] { typeof(Program).Assembly });
+            Created = Kernel.GetPlugin<IPluginDatabaseCreation>().CreateDatabase(Info, Info.UserName, Info.Password);
+            Kernel.GetPlugin<IPluginDbConnection>().Active = Info;
+        }
+
+        public MicroKernel Kernel { get; }
+
+        public bool Created { get; }
+
+        public T Get<T>() where T : class => Kernel.GetPlugin<T>();
+
+        public static object Scalar(string sql)
+        {
+            using (var connection = MySqlUtil.CreateConnection(Info))
+            {
+                connection.Open();
+                return new MySqlCommand(sql, connection).ExecuteScalar();
+            }
+        }
+
+        public static void Execute(string sql)
+        {
+            using (var connection = MySqlUtil.CreateConnection(new DatabaseConnectionInfo(Info) { DataBase = string.Empty }))
+            {
+                connection.Open();
+                new MySqlCommand(sql, connection).ExecuteNonQuery();
+            }
+        }
+
+        public void Dispose()
+        {
+            Kernel.Stop();
+        }
+    }
+}
