@@ -52,9 +52,23 @@ namespace LanvaVan.MelnoFen.Host
             ModelsOf(typeof(TObject)).ForEach(m => m.Load());
         }
 
+        /// <summary> Fragt die passenden Modelle nacheinander; ein Modell ohne die Id meldet KeyNotFoundException. </summary>
         public TObject Lookup<TObject>(int id) where TObject : class, IIdObject
         {
-            return ModelsOf(typeof(TObject)).Select(m => m.Lookup(id)).OfType<TObject>().FirstOrDefault();
+            foreach (var model in ModelsOf(typeof(TObject)))
+            {
+                try
+                {
+                    if (model.Lookup(id) is TObject result)
+                    {
+                        return result;
+                    }
+                }
+                catch (KeyNotFoundException)
+                {
+                }
+            }
+            return null;
         }
 
         public void ObserveCreated<TObject>(EventHandler<TypedEnumerableEventArgs<TObject>> handler) where TObject : class, IIdObject

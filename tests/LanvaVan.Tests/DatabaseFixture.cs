@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using LanvaVan.Base.Lib;
 using LanvaVan.MelnoFen.Host;
 using LanvaVan.MelnoFen.Lib;
 using MelnoFen.Kernel.Classes;
@@ -6,7 +8,7 @@ using MySql.Data.MySqlClient;
 
 namespace LanvaVan.Tests
 {
-    /// <summary> The program's plugins on a new, empty test database (see db.sh), brought up to date and opened. </summary>
+    /// <summary> The program's plugins on a new test database (see db.sh), brought up to date, loaded with tests/data and opened. </summary>
     public class DatabaseFixture : IDisposable
     {
         public static readonly DatabaseConnectionInfo Info = new DatabaseConnectionInfo("test", "lanvavan_test", "127.0.0.1", 3306, "lanvavan", "LanvaVan-2026");
@@ -14,9 +16,15 @@ namespace LanvaVan.Tests
         public DatabaseFixture()
         {
             Execute("DROP DATABASE IF EXISTS lanvavan_test; CREATE DATABASE lanvavan_test CHARACTER SET utf8mb4");
-            Kernel = Program.Start(new FormMain(), new[] { typeof(Program).Assembly });
+            Kernel = Program.Start(new FormMain(), new[] { typeof(Program).Assembly, typeof(PluginTransactionDataFacade).Assembly });
             Created = Kernel.GetPlugin<IPluginDatabaseCreation>().CreateDatabase(Info, Info.UserName, Info.Password);
+            using (var connection = MySqlUtil.CreateConnection(Info))
+            {
+                new MySqlScript(connection, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "lanvavan.sql"))).Execute();
+            }
             Kernel.GetPlugin<IPluginDbConnection>().Active = Info;
+            // Loads every model, as the models' own loading does in the background once the database opens.
+            Get<IPluginModelFacade>().Select<IUserCreatedObject>();
         }
 
         public MicroKernel Kernel { get; }

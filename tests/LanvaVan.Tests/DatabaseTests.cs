@@ -20,12 +20,13 @@ namespace LanvaVan.Tests
         public void EmptyDatabaseIsBroughtUpToDateAndAppliedMigrationsDoNotRunAgain()
         {
             Assert.True(_db.Created);
-            Assert.Equal(1L, Convert.ToInt64(DatabaseFixture.Scalar("SELECT COUNT(*) FROM migration")));
+            var applied = Convert.ToInt64(DatabaseFixture.Scalar("SELECT COUNT(*) FROM migration"));
+            Assert.Equal(_db.Kernel.GetPlugins<IPluginDatabaseMigrationScripts>().SelectMany(p => p.GetMigrations()).Count(), applied);
             Assert.Equal("admin", DatabaseFixture.Scalar("SELECT login FROM `user` WHERE id = 1"));
 
             // A second run finds nothing to do; the scripts would fail on the existing tables.
             Assert.True(_db.Get<IPluginDatabaseCreation>().CreateDatabase(DatabaseFixture.Info, DatabaseFixture.Info.UserName, DatabaseFixture.Info.Password));
-            Assert.Equal(1L, Convert.ToInt64(DatabaseFixture.Scalar("SELECT COUNT(*) FROM migration")));
+            Assert.Equal(applied, Convert.ToInt64(DatabaseFixture.Scalar("SELECT COUNT(*) FROM migration")));
         }
 
         [Fact]
