@@ -19,6 +19,14 @@ namespace LanvaVan.MelnoFen.Lib
         /// not equality.
         /// </summary>
         Manage = ManageButNotDelete | Delete,
-        All = ManageButNotDelete | Report | Delete
+        All = ManageButNotDelete | Report | Delete,
+        /// <summary>
+        /// Functions of the application that change nothing here, such as an export: 1 | 2 = 3.
+        /// </summary>
+        Application = NotDelete,
+        /// <summary>
+        /// Editing, deleting included: 1 | 4 = 5.
+        /// </summary>
+        Edit = Manage
     }
 }

@@ -409,7 +409,9 @@ namespace LanvaVan.MelnoFen.Lib
 			// 
 			// _imageList
 			// 
-			_imageList.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("_imageList.ImageStream")));
+			// The image stream is a binary-serialized resource that this build cannot embed; the two
+			// images are blank placeholders.
+			_imageList.Images.AddRange(new System.Drawing.Image[] { new System.Drawing.Bitmap(16, 16), new System.Drawing.Bitmap(16, 16) });
 			_imageList.TransparentColor = System.Drawing.Color.Transparent;
 			_imageList.Images.SetKeyName(0, "save.ico");
 			_imageList.Images.SetKeyName(1, "edited.gif");

@@ -75,7 +75,7 @@ namespace LanvaVan.MelnoFen.Lib
     /// Add a range of objects
     /// </summary>
     /// <param name="objs">Array of objects to add.</param>
-    public void Add(INumberNameDescriptionObject[] objs)
+    public void Add(params INumberNameDescriptionObject[] objs)
     {
       // Null is rejected here before anything reaches the list.
       Condition.ArgumentIsNotNull(objs, nameof(objs));
