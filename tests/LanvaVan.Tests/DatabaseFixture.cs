@@ -16,7 +16,8 @@ namespace LanvaVan.Tests
         public DatabaseFixture()
         {
             Execute("DROP DATABASE IF EXISTS lanvavan_test; CREATE DATABASE lanvavan_test CHARACTER SET utf8mb4");
-            Kernel = Program.Start(new FormMain(), new[] { typeof(Program).Assembly, typeof(PluginTransactionDataFacade).Assembly });
+            Kernel = Program.Start(new FormMain(), new[] { typeof(Program).Assembly, typeof(PluginTransactionDataFacade).Assembly,
+                                                           typeof(Base.DeleteDraft.PluginDeleteDraft).Assembly, typeof(Base.ReportLockedAccounts.PluginReportLockedAccounts).Assembly });
             Created = Kernel.GetPlugin<IPluginDatabaseCreation>().CreateDatabase(Info, Info.UserName, Info.Password);
             using (var connection = MySqlUtil.CreateConnection(Info))
             {
