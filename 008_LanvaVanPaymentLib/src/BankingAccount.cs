@@ -1,11 +1,11 @@
 using System;
 using System.ComponentModel.DataAnnotations;
-using Base = LanvaVan.Base.Lib;
-using MelnoFen = LanvaVan.MelnoFen.Lib;
-using Properties = LanvaVan.Payment.Lib.Properties.Resources;
 
 namespace LanvaVan.Payment.Lib
 {
+	using Base = LanvaVan.Base.Lib;
+	using MelnoFen = LanvaVan.MelnoFen.Lib;
+
 	/// <summary>
 	/// Bank account used for payments, tied to a main account that supplies number, name and
 	/// description.
@@ -21,7 +21,7 @@ namespace LanvaVan.Payment.Lib
 			IsDefault = isDefault;
 		}
 
-		[Display(ResourceType = typeof(Properties), Name = nameof(Properties.DisplayNameAccount))]
+		[Display(ResourceType = typeof(Properties.Resources), Name = nameof(Properties.Resources.DisplayNameAccount))]
 		public Base.IMainAccount Account { get; }
 
 		public IBankingContact Contact { get; protected set; }
@@ -34,27 +34,27 @@ namespace LanvaVan.Payment.Lib
 
 		public string Number => Account.Number;
 
-		[Display(ResourceType = typeof(Properties), Name = nameof(Properties.DisplayNamePersistentBooking))]
+		[Display(ResourceType = typeof(Properties.Resources), Name = nameof(Properties.Resources.DisplayNamePersistentBooking))]
 		public bool PersistentBooking { get; private set; }
 
-		[Display(ResourceType = typeof(Properties), Name = nameof(Properties.DisplayNameAccountNumber))]
+		[Display(ResourceType = typeof(Properties.Resources), Name = nameof(Properties.Resources.DisplayNameAccountNumber))]
 		public abstract string AccountNumber { get; }
 
-		[Display(ResourceType = typeof(Properties), Name = nameof(Properties.DisplayNameBank))]
+		[Display(ResourceType = typeof(Properties.Resources), Name = nameof(Properties.Resources.DisplayNameBank))]
 		public abstract string Bank { get; }
 
-		[Display(ResourceType = typeof(Properties), Name = nameof(Properties.DisplayNameBankCodeNumber))]
+		[Display(ResourceType = typeof(Properties.Resources), Name = nameof(Properties.Resources.DisplayNameBankCodeNumber))]
 		public abstract string BankCodeNumber { get; }
 
-		[Display(ResourceType = typeof(Properties), Name = nameof(Properties.DisplayNameBic))]
+		[Display(ResourceType = typeof(Properties.Resources), Name = nameof(Properties.Resources.DisplayNameBic))]
 		public abstract string Bic { get; }
 
-		[Display(ResourceType = typeof(Properties), Name = nameof(Properties.DisplayNameIban))]
+		[Display(ResourceType = typeof(Properties.Resources), Name = nameof(Properties.Resources.DisplayNameIban))]
 		public abstract string Iban { get; }
 
 		public abstract bool IsUsable { get; }
 
-		[Display(ResourceType = typeof(Properties), Name = nameof(Properties.DisplayNameOwner))]
+		[Display(ResourceType = typeof(Properties.Resources), Name = nameof(Properties.Resources.DisplayNameOwner))]
 		public abstract string Owner { get; }
 
 		/// <summary>

@@ -1,12 +1,13 @@
 using LanvaVan.MelnoFen.Lib;
 using System;
 using System.ComponentModel.DataAnnotations;
-using Base = LanvaVan.Base.Lib;
-using MelnoFen = LanvaVan.MelnoFen.Lib;
 using Properties = LanvaVan.Payment.Lib.Properties.Resources;
 
 namespace LanvaVan.Payment.Lib
 {
+	using Base = LanvaVan.Base.Lib;
+	using MelnoFen = LanvaVan.MelnoFen.Lib;
+
 	public sealed class BankingAccountDta : BankingAccount
 	{
 		public BankingAccountDta(Base.IMainAccount account, bool persistent, bool isDefault, string name, string owner, string bankCodeNumber, string accountNumber, string bank, string iban, string bic) : base(account, persistent, isDefault)

@@ -3,12 +3,13 @@ using Subsembly.FinTS;
 using System.Linq;
 using System.ComponentModel.DataAnnotations;
 using LanvaVan.MelnoFen.Lib;
-using Base = LanvaVan.Base.Lib;
-using MelnoFen = LanvaVan.MelnoFen.Lib;
 using Properties = LanvaVan.Payment.Lib.Properties.Resources;
 
 namespace LanvaVan.Payment.Lib
 {
+	using Base = LanvaVan.Base.Lib;
+	using MelnoFen = LanvaVan.MelnoFen.Lib;
+
 	public sealed class BankingAccountFinTs : BankingAccount
 	{
 		private BankingContactFinTs _contact;

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using LanvaVan.Base.Lib;
+using LanvaVan.MelnoFen.Lib;
 
 namespace LanvaVan.Payment.Lib
 {

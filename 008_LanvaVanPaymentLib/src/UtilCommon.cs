@@ -1,9 +1,7 @@
 using System;
 using System.Transactions;
 using LanvaVan.Base.Lib;
-using LanvaVan.CommonServices.Lib;
 using LanvaVan.MelnoFen.Lib;
-using LanvaVan.Report.Lib;
 using System.Threading.Tasks;
 
 namespace LanvaVan.Payment.Lib

@@ -654,7 +654,7 @@ namespace LanvaVan.Payment.Lib
         /// never returned. With no existing movements, every received one is new. Matching is one
         /// to one: if A exists once and A arrives twice, the second A is new.
         /// </summary>
-        public static List<BankMovement> GetNewBankMovements(List<BankMovement> existing, List<BankMovement> received)
+        public static List<BankMovement> GetNewBankMovements(this List<BankMovement> existing, List<BankMovement> received)
         {
             DateTime lasteDateExistingMovement = existing.Any() ? existing.Select(m => m.EntryDate).Max() : DateTime.MinValue;
             // The constant is negative, so AddDays moves back from the newest existing date.
@@ -731,7 +731,7 @@ namespace LanvaVan.Payment.Lib
         /// Each movement's PreBalance must equal the previous movement's Balance; the first is not
         /// checked, and an empty sequence counts as continuing.
         /// </summary>
-        public static bool IsBalanceContinuing(IEnumerable<BankMovement> bankMovements)
+        public static bool IsBalanceContinuing(this IEnumerable<BankMovement> bankMovements)
         {
             decimal? lastBalance = null;
 

@@ -5,7 +5,7 @@ using System.Linq;
 namespace LanvaVan.MelnoFen.Lib
 {
     /// <summary> Prüfungen von Argumenten und Zuständen, die bei Verletzung eine Ausnahme auslösen. </summary>
-    public static class Condition
+    public static partial class Condition
     {
         public static void ArgumentIsNotNull<T>(this T arg, string name)
         {

@@ -5,7 +5,7 @@ namespace LanvaVan.Base.Lib
     /// <summary>
     /// Die Statement-Konfiguration eines Modells über einer Tabelle: select (neuere Zeilen und,
     /// bei löschbaren Objekten, neuere Löschungen aus table_deletion), insert und delete. Spalten
-    /// werden als "name:mapping" angegeben; die Mappings sind id, text, date und amount.
+    /// werden als "name:mapping" angegeben; die Mappings sind id, text, date, amount, time (Datum mit Uhrzeit) und memo (langer Text).
     /// </summary>
     internal static class ModelConfig
     {
@@ -23,6 +23,8 @@ namespace LanvaVan.Base.Lib
   <datamapping name=""text"" type=""VarChar"" length=""600""/>
   <datamapping name=""date"" type=""Date"" length=""0""/>
   <datamapping name=""amount"" type=""Decimal"" length=""15""/>
+  <datamapping name=""time"" type=""DateTime"" length=""0""/>
+  <datamapping name=""memo"" type=""MediumText"" length=""16777215""/>
   <statement name=""select"">
     <sql>{select}</sql>
     <datatype column=""last_id"" map=""id""/>{(deletable ? @"

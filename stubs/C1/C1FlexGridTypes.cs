@@ -127,7 +127,7 @@ namespace C1.Win.C1FlexGrid
     }
 
     /// <summary>A grid row; its data is kept per column, so moving columns keeps the values.</summary>
-    public class Row
+    public partial class Row
     {
         internal readonly C1FlexGrid Grid;
         internal readonly Dictionary<Column, object> Data = new Dictionary<Column, object>();

@@ -3,6 +3,7 @@ using System.IO;
 using LanvaVan.Base.Lib;
 using LanvaVan.MelnoFen.Host;
 using LanvaVan.MelnoFen.Lib;
+using LanvaVan.Payment.Lib;
 using MelnoFen.Kernel.Classes;
 using MySql.Data.MySqlClient;
 
@@ -16,7 +17,7 @@ namespace LanvaVan.Tests
         public DatabaseFixture()
         {
             Execute("DROP DATABASE IF EXISTS lanvavan_test; CREATE DATABASE lanvavan_test CHARACTER SET utf8mb4");
-            Kernel = Program.Start(new FormMain(), new[] { typeof(Program).Assembly, typeof(PluginTransactionDataFacade).Assembly });
+            Kernel = Program.Start(new FormMain(), new[] { typeof(Program).Assembly, typeof(PluginTransactionDataFacade).Assembly, typeof(PaymentSetting).Assembly });
             Created = Kernel.GetPlugin<IPluginDatabaseCreation>().CreateDatabase(Info, Info.UserName, Info.Password);
             using (var connection = MySqlUtil.CreateConnection(Info))
             {

@@ -1,0 +1,24 @@
+using IbanNet.Builders;
+using IbanNet.Registry;
+
+namespace LanvaVan.Connectors.Lib
+{
+    public static class Iban
+    {
+        /// <summary>
+        /// Die deutsche IBAN aus Bankleitzahl und Kontonummer: "DE", Prüfziffern, Bankleitzahl (8),
+        /// Kontonummer (10, mit Nullen aufgefüllt); leer, wenn daraus keine IBAN entsteht.
+        /// </summary>
+        public static string CreateIban(string bankCodeNumber, string accountNumber)
+        {
+            try
+            {
+                return new IbanBuilder().WithCountry("DE", IbanRegistry.Default).WithBankIdentifier(bankCodeNumber).WithBankAccountNumber(accountNumber).Build();
+            }
+            catch (BankAccountBuilderException)
+            {
+                return string.Empty;
+            }
+        }
+    }
+}
