@@ -32,5 +32,12 @@ namespace LanvaVan.Payment.Lib
     public class PluginModelBankingAccountFinTs : PluginModelBankingAccount<BankingAccountFinTs>
     {
         public PluginModelBankingAccountFinTs() : base(BankingType.FinTs) { }
+
+        /// <summary> Ein FinTS-Konto liest seine Bankdaten aus dem Datenstand seines Bankkontakts, der daher zuerst geladen wird. </summary>
+        protected override BankingAccountFinTs RowToObject()
+        {
+            PluginModelFacade.Select<BankingContactFinTsData>();
+            return base.RowToObject();
+        }
     }
 }

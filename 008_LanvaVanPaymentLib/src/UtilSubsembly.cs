@@ -620,7 +620,8 @@ namespace LanvaVan.Payment.Lib
             {
                 balance = sepaStatement.Balances.FirstOrDefault(b => b.Type == SepaBalanceType.ClosingBooked);
             }
-            decimal balanceValue = balance?.Amount.Value ?? 0.0m;
+            // The closing balance less the entries is the balance before the first entry.
+            decimal balanceValue = (balance?.Amount.Value ?? 0.0m) - sepaStatement.Entries.Sum(e => e.Amount.Value);
             if (!IsBankingAccountRelated(sepaStatement, bankingAccount))
             {
                 string sepaStatementAccountInformation = SepaIBAN.IsValid(sepaStatement.Account.IBAN.IBAN) ? sepaStatement.Account.IBAN.IBAN : sepaStatement.Account.BankCode + " " + sepaStatement.Account.AcctNo;

@@ -1,3 +1,4 @@
+using System.Linq;
 using IbanNet.Builders;
 using IbanNet.Registry;
 
@@ -11,14 +12,12 @@ namespace LanvaVan.Connectors.Lib
         /// </summary>
         public static string CreateIban(string bankCodeNumber, string accountNumber)
         {
-            try
-            {
-                return new IbanBuilder().WithCountry("DE", IbanRegistry.Default).WithBankIdentifier(bankCodeNumber).WithBankAccountNumber(accountNumber).Build();
-            }
-            catch (BankAccountBuilderException)
+            // Die Bankleitzahl hat acht Ziffern, die Kontonummer eine bis zehn.
+            if (bankCodeNumber?.Length != 8 || string.IsNullOrEmpty(accountNumber) || accountNumber.Length > 10 || !(bankCodeNumber + accountNumber).All(char.IsDigit))
             {
                 return string.Empty;
             }
+            return new IbanBuilder().WithCountry("DE", IbanRegistry.Default).WithBankIdentifier(bankCodeNumber).WithBankAccountNumber(accountNumber).Build();
         }
     }
 }

@@ -21,7 +21,10 @@ namespace LanvaVan.Tests
             Created = Kernel.GetPlugin<IPluginDatabaseCreation>().CreateDatabase(Info, Info.UserName, Info.Password);
             using (var connection = MySqlUtil.CreateConnection(Info))
             {
-                new MySqlScript(connection, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "lanvavan.sql"))).Execute();
+                foreach (var data in new[] { "lanvavan.sql", "payment.sql" })
+                {
+                    new MySqlScript(connection, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", data))).Execute();
+                }
             }
             Kernel.GetPlugin<IPluginDbConnection>().Active = Info;
             // Loads every model, as the models' own loading does in the background once the database opens.

@@ -505,7 +505,7 @@ namespace LanvaVan.Payment.Lib.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Gehalt, Lohn.
+        ///   Looks up a localized string similar to Gehalt,Lohn.
         /// </summary>
         public static string SalaryKeyWords {
             get {
