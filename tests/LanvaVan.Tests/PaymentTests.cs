@@ -318,6 +318,9 @@ namespace LanvaVan.Tests
             Assert.True(Instruction("9F8E7D6C").IsOpen);
             Assert.Equal(new[] { 2500m, 2560m, 2514.5m }, movements.Select(m => m.Balance));
             Assert.Equal("DE98ZZZ09999999999", _facade.GetAvailable<PaymentSetting>().Single().CreditorId);
+            var protocol = _facade.Select<TransferProtocol>().Single();
+            Assert.Equal((BankingType.FinTs, account.Contact), (protocol.BankingType, protocol.BankingContact));
+            Assert.Contains("HIRMS 0020", protocol.TransferInformation);
 
             var booking = new BankMovementBooking(movements[2], 4);
             _facade.Save(booking);

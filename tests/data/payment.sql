@@ -1,6 +1,7 @@
 -- Payment data for the tests and to try the program (load after lanvavan.sql): the FinTS contact of client
 -- 1000 at the stand-in bank with its banking account on 1200 (Bank), three stored bank movements (the first
--- booked), two transmitted instructions to Stadtwerke (the first executed and booked) and the settings.
+-- booked), two transmitted instructions to Stadtwerke (the first executed and booked), the settings and the
+-- protocol of a statement fetch.
 INSERT INTO banking_contact_fints (id, mandatory_client, user_creation, time_creation) VALUES (1, 1, 1, NOW());
 INSERT INTO banking_contact_fints_data (id, contact, data, user_creation, time_creation) VALUES
   (1, 1, '<FinContact name="Musterverein Commerzbank" bankCode="37040044" userId="musterverein" synchronised="true"><BPD bankName="Commerzbank" cutoff="90" segments="HKKAZ HKCAZ HKCCS HKDSE" painFormats="pain.001.001.03 pain.008.001.02" /><UPD><Account acctNo="0532013000" bankCode="37040044" iban="DE89370400440532013000" bic="COBADEFFXXX" holder="Musterverein e.V." name="Girokonto" ccy="EUR" typeClass="GIRO" allowed="HKKAZ HKCAZ HKCCS HKDSE" /></UPD></FinContact>', 1, NOW());
@@ -29,3 +30,5 @@ INSERT INTO instruction_booking (id, instruction, contra, id_accounting_circle, 
 INSERT INTO payment_setting (id, mandatory_client, difference, payment, tax_office, creditor_id, mandates, four_eyes_principle, dialog_instruction_after_booking,
     dialog_payout_after_booking, template_payout_receipt, dialog_acceptance_after_booking, template_acceptance_receipt, user_creation, time_creation) VALUES
   (1, 1, 4, 5, NULL, 'DE98ZZZ09999999999', 6, 'false', 'false', 'false', NULL, 'false', NULL, 1, NOW());
+INSERT INTO transfer_protocol (id, banking_type, banking_account, banking_contact, transfer_information, file_information, hash, user_creation, time_creation) VALUES
+  (1, 'FinTs', 1, 1, 'Dialog mit Bank 37040044 (Musterverein Commerzbank)\nHKKAZ gesendet für Konto DE89370400440532013000\nHIRMS 0020 Auftrag ausgeführt.\n', '', '', 1, NOW());
