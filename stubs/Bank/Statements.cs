@@ -30,7 +30,7 @@ namespace Bank.Stub
             text.Append($":60F:{Balance(balance, from, account.Currency)}\r\n");
             foreach (var movement in movements)
             {
-                text.Append($":61:{movement.ValueDate:yyMMdd}{movement.EntryDate:MMdd}{(movement.Amount < 0 ? "D" : "C")}{Amount(movement.Amount)}N{(movement.Amount < 0 ? "DDT" : "TRF")}{(movement.EndToEndId.Length > 0 ? movement.EndToEndId.Substring(0, Math.Min(16, movement.EndToEndId.Length)) : "NONREF")}\r\n");
+                text.Append($":61:{movement.ValueDate:yyMMdd}{movement.EntryDate:MMdd}{(movement.Amount < 0 ? "D" : "C")}{Amount(movement.Amount)}N{(movement.Mandate.Length > 0 ? "DDT" : "TRF")}{(movement.EndToEndId.Length > 0 ? movement.EndToEndId.Substring(0, Math.Min(16, movement.EndToEndId.Length)) : "NONREF")}\r\n");
                 text.Append(Wrap(":86:" + Details(movement)));
                 balance += movement.Amount;
             }
