@@ -3,6 +3,7 @@ using System.IO;
 using LanvaVan.Base.Lib;
 using LanvaVan.MelnoFen.Host;
 using LanvaVan.MelnoFen.Lib;
+using LanvaVan.Payment.Lib;
 using MelnoFen.Kernel.Classes;
 using MySql.Data.MySqlClient;
 
@@ -16,12 +17,15 @@ namespace LanvaVan.Tests
         public DatabaseFixture()
         {
             Execute("DROP DATABASE IF EXISTS lanvavan_test; CREATE DATABASE lanvavan_test CHARACTER SET utf8mb4");
-            Kernel = Program.Start(new FormMain(), new[] { typeof(Program).Assembly, typeof(PluginTransactionDataFacade).Assembly,
+            Kernel = Program.Start(new FormMain(), new[] { typeof(Program).Assembly, typeof(PluginTransactionDataFacade).Assembly, typeof(PaymentSetting).Assembly,
                                                            typeof(Base.DeleteDraft.PluginDeleteDraft).Assembly, typeof(Base.ReportLockedAccounts.PluginReportLockedAccounts).Assembly });
             Created = Kernel.GetPlugin<IPluginDatabaseCreation>().CreateDatabase(Info, Info.UserName, Info.Password);
             using (var connection = MySqlUtil.CreateConnection(Info))
             {
-                new MySqlScript(connection, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "lanvavan.sql"))).Execute();
+                foreach (var data in new[] { "lanvavan.sql", "payment.sql" })
+                {
+                    new MySqlScript(connection, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", data))).Execute();
+                }
             }
             Kernel.GetPlugin<IPluginDbConnection>().Active = Info;
             // Loads every model, as the models' own loading does in the background once the database opens.
