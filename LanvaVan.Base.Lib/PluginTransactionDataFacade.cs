@@ -45,7 +45,10 @@ namespace LanvaVan.Base.Lib
             PluginDirectData.AddConfig(Namespace, config);
         }
 
-        /// <summary> Die gebuchten Kreise und die Entwürfe, die in Zeitraum und Filter fallen; mit VALID ohne Stornos. </summary>
+        /// <summary>
+        /// Die gebuchten Kreise und die Entwürfe, die in Zeitraum und Filter fallen; mit VALID ohne Stornos.
+        /// Kreise ohne Bewertung gehören zu jeder Bewertung, die anderen nur zu ihrer.
+        /// </summary>
         public IEnumerable<AccountingCircle> GetAccountingCircles(QueryByDateFieldParameter query)
         {
             return Select(query, GetBookedCircles().Concat(PluginTransactionDataSinkDynamicData.GetDrafts()))
@@ -131,7 +134,7 @@ namespace LanvaVan.Base.Lib
         private static IEnumerable<AccountingCircle> Select(QueryByDateParameter query, IEnumerable<AccountingCircle> circles)
         {
             var period = query as QueryByDateFieldParameter;
-            return circles.Where(c => c.MandatoryClient == query.MandatoryClient && c.Assessment == query.Assessment)
+            return circles.Where(c => c.MandatoryClient == query.MandatoryClient && (c.Assessment == null || c.Assessment == query.Assessment))
                           .Where(c => query.TransactionData != TransactionDataEnum.VALID || !c.IsCancelation)
                           .Where(c => period?.Begin == null || c.AccountingDate >= period.Begin)
                           .Where(c => period?.End == null || c.AccountingDate <= period.End);

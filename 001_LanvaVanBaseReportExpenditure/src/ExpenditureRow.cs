@@ -86,7 +86,7 @@ namespace LanvaVan.Base.ReportExpenditure
         public DateTime? EqualzationDate => _controlDateEqualization.Date;
         public int SelectedReport => _controlReport.SelectedReport;
 
-        public void AddRange(string[] reportPresets)
+        public void AddRange(params string[] reportPresets)
         {
             // The presets must be neither null nor empty.
             Condition.ArgumentIsNotNull(reportPresets, nameof(reportPresets));
@@ -173,6 +173,7 @@ namespace LanvaVan.Base.ReportExpenditure
         protected override void Prepare(FormExpenditure form)
         {
             form.AddDatePeriods(PluginDatePeriods.GetDatePeriods().ToArray());
+            form.DefaultAccountingUnit = PluginModelFacade.Default<IAccountingUnit>();
 
             form.DemandAccountingCircles += form_DemandAccountingCircles;
             form.Closing += Form_Closing;

@@ -257,7 +257,7 @@ namespace LanvaVan.Base.ReportExpenditure
             // _controlExpenditure
             // 
             _controlExpenditure.ColumnProxiesCreated = false;
-            _controlExpenditure.ColumnsWidth = ((Dictionary<string, int>)(resources.GetObject("_controlExpenditure.ColumnsWidth")));
+            _controlExpenditure.ColumnsWidth = ((Dictionary<string, int>)(resources.GetObject("_controlExpenditure.ColumnsWidth"))) ?? new Dictionary<string, int>();
             _controlExpenditure.CompensationVisibility = CompensationVisibility.NotCleared;
             _controlExpenditure.ContextMain = null;
             _controlExpenditure.DefaultAccountingUnit = null;

@@ -34,8 +34,8 @@ namespace LanvaVan.Base.ReportExpenditure
 
             ColumnsWidth = new Dictionary<string, int>();
 
-            // The default unit is handed on only once, here. If DefaultAccountingUnit is set
-            // later, the grid keeps the value it had at this point unless it is passed again.
+            // The default unit is handed on here and, through the property, whenever it is set
+            // later.
             _controlExpenditure.DefaultAccountingUnit = DefaultAccountingUnit;
             // Only a change of Grouping is acted on, because the details text depends on it; other
             // property changes are ignored.
@@ -132,7 +132,7 @@ namespace LanvaVan.Base.ReportExpenditure
             get { return _controlExpenditure.Grouping; }
         }
 
-        public IAccountingUnit DefaultAccountingUnit { get; set; }
+        public IAccountingUnit DefaultAccountingUnit { get { return _controlExpenditure.DefaultAccountingUnit; } set { _controlExpenditure.DefaultAccountingUnit = value; } }
 
         public DateTime? End
         {

@@ -39,7 +39,7 @@ namespace LanvaVan.Base.ReportExpenditure
             this._tableLayoutPanel = new System.Windows.Forms.TableLayoutPanel();
             this._controlDateEqualization = new LanvaVan.MelnoFen.Lib.ControlDatePicker();
             this._labelEqualizationDate = new System.Windows.Forms.Label();
-            this._controlReport = new LanvaVan.Base.Lib.ControlReport();
+            this._controlReport = new LanvaVan.MelnoFen.Lib.ControlReport();
             this._panelContent.SuspendLayout();
             this._tableLayoutPanel.SuspendLayout();
             this.SuspendLayout();
@@ -126,7 +126,7 @@ namespace LanvaVan.Base.ReportExpenditure
 
         #endregion
 
-        private Lib.ControlReport _controlReport;
+        private MelnoFen.Lib.ControlReport _controlReport;
         private MelnoFen.Lib.ControlDatePicker _controlDateEqualization;
     }
 }

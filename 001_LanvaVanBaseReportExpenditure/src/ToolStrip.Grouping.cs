@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Forms;
-using LanvaVan.Controls.ProjectTemplates;
 using LanvaVan.Base.ReportExpenditure.Properties;
 
 namespace LanvaVan.Base.ReportExpenditure {

@@ -9,5 +9,8 @@ namespace LanvaVan.MelnoFen.Lib
 
         /// <summary> Hintergrund der Listenzeilen mit ungeradem Index. </summary>
         public static readonly Color ColorAlternateViewItemIndexOdd = Color.FromArgb(240, 244, 250);
+
+        /// <summary> Hintergrund der Zeilen offener Posten in Auswertungen. </summary>
+        public static readonly Color ColorOpenItem = Color.FromArgb(226, 239, 218);
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
 
@@ -8,9 +9,10 @@ namespace LanvaVan.MelnoFen.Lib
     /// <summary>
     /// Basis der Fenster der Plugins: Menü aus Menüknoten, Statusleiste mit Status, Details,
     /// Fortschritt und Abbrechen. Die Eigenschaften der Statusleiste dürfen aus jedem Thread gesetzt
-    /// werden.
+    /// werden. Benannte Ansichten (<see cref="ISettingsFormUserViewsBase"/>) meldet das Fenster mit den
+    /// Demand-Ereignissen; gespeichert werden sie von außen.
     /// </summary>
-    public class FormStandard : Form
+    public class FormStandard : Form, INotifyPropertyChanged
     {
         private readonly MenuStrip _menuStrip = new MenuStrip { Visible = false };
         private readonly StatusStrip _statusStrip = new StatusStrip();
@@ -19,12 +21,36 @@ namespace LanvaVan.MelnoFen.Lib
         private readonly ToolStripProgressBar _progressBar = new ToolStripProgressBar { Visible = false };
         private readonly ToolStripButton _buttonCancel = new ToolStripButton("Abbrechen") { Visible = false };
         private int _updating;
+        private INumberNameDescriptionObject _currentUserView;
 
         /// <summary> Wird für jedes neu erzeugte Fenster ausgelöst. </summary>
         public static event EventHandler FormCreated;
 
         /// <summary> Wird ausgelöst, wenn der Benutzer die laufende Aktion abbrechen will. </summary>
         public event EventHandler Cancel;
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        /// <summary> Vor dem Wechsel der aktuellen Ansicht. </summary>
+        public event EventHandler BeforeUserViewChanged;
+
+        /// <summary> Nach dem Wechsel der aktuellen Ansicht. </summary>
+        public event EventHandler UserViewChanged;
+
+        /// <summary> Die aktuelle Ansicht ist neu und soll mit dem Stand des Fensters gespeichert werden. </summary>
+        public event EventHandler DemandAddUserViewSetting;
+
+        /// <summary> Alle Ansichten des Fensters sollen gelöscht werden. </summary>
+        public event EventHandler DemandRemoveAllUserViewSettings;
+
+        /// <summary> Die aktuelle Ansicht soll gelöscht werden; danach wechselt das Fenster die Ansicht. </summary>
+        public event EventHandler DemandRemoveUserViewSetting;
+
+        /// <summary> Die aktuelle Ansicht soll mit dem Stand des Fensters gespeichert werden. </summary>
+        public event EventHandler DemandSaveCurrentUserViewSetting;
+
+        /// <summary> Die aktuelle Ansicht erhält neue Angaben: sie ist hier noch die bisherige; danach folgt DemandSaveCurrentUserViewSetting mit der neuen. </summary>
+        public event EventHandler DemandUpdateCurrentUserViewData;
 
         public FormStandard()
         {
@@ -38,6 +64,23 @@ namespace LanvaVan.MelnoFen.Lib
 
             FormCreated?.Invoke(this, EventArgs.Empty);
         }
+
+        public INumberNameDescriptionObject CurrentUserView
+        {
+            get => _currentUserView;
+            set
+            {
+                if (_currentUserView != value)
+                {
+                    BeforeUserViewChanged?.Invoke(this, EventArgs.Empty);
+                    _currentUserView = value;
+                    UserViewChanged?.Invoke(this, EventArgs.Empty);
+                }
+            }
+        }
+
+        /// <summary> Unterscheidet die Ansichten mehrerer Verwendungen desselben Fensters. </summary>
+        public string FormNameAddOn { get; set; } = string.Empty;
 
         public bool AllowCancellation
         {
@@ -99,6 +142,49 @@ namespace LanvaVan.MelnoFen.Lib
             {
                 ResumeLayout(true);
             }
+        }
+
+        public void CreateUserView(INumberNameDescriptionObject userView)
+        {
+            CurrentUserView = userView;
+            DemandAddUserViewSetting?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary> Der Name, unter dem die Ansichten des Fensters gespeichert werden. </summary>
+        public string GetQualifiedSettingKey()
+        {
+            return "UserViews." + GetType().FullName + FormNameAddOn;
+        }
+
+        public string GetQualifiedSettingKeyOrdering()
+        {
+            return GetQualifiedSettingKey() + ".Ordering";
+        }
+
+        public void RemoveAllUserViews()
+        {
+            DemandRemoveAllUserViewSettings?.Invoke(this, EventArgs.Empty);
+            CurrentUserView = null;
+        }
+
+        /// <summary> Löscht die aktuelle Ansicht und wechselt zur angegebenen (oder keiner). </summary>
+        public void RemoveUserView(INumberNameDescriptionObject newUserView)
+        {
+            DemandRemoveUserViewSetting?.Invoke(this, EventArgs.Empty);
+            _currentUserView = null;
+            CurrentUserView = newUserView;
+        }
+
+        public void SaveCurrentUserView()
+        {
+            DemandSaveCurrentUserViewSetting?.Invoke(this, EventArgs.Empty);
+        }
+
+        public void UpdateCurrentUserViewData(INumberNameDescriptionObject userView)
+        {
+            DemandUpdateCurrentUserViewData?.Invoke(this, EventArgs.Empty);
+            _currentUserView = userView;
+            DemandSaveCurrentUserViewSetting?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary> Wählt das Element im Fenster aus. </summary>

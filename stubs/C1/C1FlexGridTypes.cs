@@ -65,7 +65,7 @@ namespace C1.Win.C1FlexGrid
     }
 
     /// <summary>A block of cells; r1/c1 is the top left and r2/c2 the bottom right corner.</summary>
-    public struct CellRange
+    public partial struct CellRange
     {
         public int r1, c1, r2, c2;
 
@@ -78,7 +78,7 @@ namespace C1.Win.C1FlexGrid
         internal bool Contains(int row, int col) { return row >= r1 && row <= r2 && col >= c1 && col <= c2; }
     }
 
-    public class CellStyle
+    public partial class CellStyle
     {
         private readonly C1FlexGrid _grid;
         private Color _backColor, _foreColor;
@@ -127,7 +127,7 @@ namespace C1.Win.C1FlexGrid
     }
 
     /// <summary>A grid row; its data is kept per column, so moving columns keeps the values.</summary>
-    public class Row
+    public partial class Row
     {
         internal readonly C1FlexGrid Grid;
         internal readonly Dictionary<Column, object> Data = new Dictionary<Column, object>();
@@ -143,7 +143,7 @@ namespace C1.Win.C1FlexGrid
         public int Index { get { return index; } }
         public object UserData { get; set; }
         public bool AllowMerging { get; set; }
-        public bool IsNode { get { return isNode; } }
+        public bool IsNode { get { return isNode; } set { isNode = value; } }
         public Node Node { get { return isNode ? (_node ?? (_node = new Node(this))) : null; } }
 
         public bool Visible
@@ -178,7 +178,7 @@ namespace C1.Win.C1FlexGrid
         }
     }
 
-    public class Column
+    public partial class Column
     {
         internal readonly C1FlexGrid Grid;
         internal int index;
@@ -251,7 +251,7 @@ namespace C1.Win.C1FlexGrid
         }
     }
 
-    public class RowCollection : IEnumerable
+    public partial class RowCollection : IEnumerable
     {
         private readonly C1FlexGrid _grid;
         private readonly List<Row> _rows = new List<Row>();
@@ -432,23 +432,23 @@ namespace C1.Win.C1FlexGrid
     }
 
     /// <summary>An outline node: a row marked as node, whose children are the rows below it with a deeper level.</summary>
-    public class Node
+    public partial class Node
     {
         private readonly Row _row;
 
         internal Node(Row row) { _row = row; }
 
-        /// <summary>A collapsed node hides the rows of its subtree.</summary>
+        /// <summary>A collapsed node hides the rows of its subtree, also rows added since it was set; the grid then raises AfterCollapse.</summary>
         public bool Collapsed
         {
             get { return _row.collapsed; }
             set
             {
-                if (value == _row.collapsed) return;
                 _row.collapsed = value;
                 _row.Grid.BeginUpdate();
                 ShowSubtree(!value);
                 _row.Grid.EndUpdate();
+                _row.Grid.OnAfterCollapse(_row.index);
             }
         }
 
