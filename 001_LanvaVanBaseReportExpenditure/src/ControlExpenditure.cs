@@ -318,6 +318,7 @@ namespace LanvaVan.Base.ReportExpenditure {
         public void Clear() {
             // Removes all data rows but keeps the two fixed header rows from the designer.
             this._grid.Rows.Count = this._grid.Rows.Fixed;
+            this._rows.Clear();
             this._data = null;
             this._storage.Clear();
         }

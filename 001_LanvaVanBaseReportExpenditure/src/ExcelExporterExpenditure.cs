@@ -422,8 +422,8 @@ namespace LanvaVan.Base.ReportExpenditure
 
                             // amount
                             WriteCurrencies(accountDisplay.Side == AccountingSide.Debit ? 21 : 22, other.Amount);
-                            WriteStringWrapIfVisible(23, "ColumnRemarks", accountDisplay.Text);
-                            WriteStringWrapIfVisible(24, "ColumnMemo", otherCircle.Text);
+                            WriteStringWrapIfVisible(23, "ColumnAccountingText", accountDisplay.Text);
+                            WriteStringWrapIfVisible(24, "ColumnMemo", otherCircle.Memo);
 
                             WriteDynamicColumns(_INDEX_FIRST_DYNAMIC_COLUMN, otherCircle);
 
@@ -439,8 +439,8 @@ namespace LanvaVan.Base.ReportExpenditure
                         WriteStrings(2, "Σ");
 
                         // The bottom Σ row counts one row more than the header formula, so its
-                        // range starts at the open-item header row. In the example above, the
-                        // count is 4.
+                        // count reaches back to the open-item header row, which is not summed. In
+                        // the example above, the count is 4.
                         WriteSumIfFormulasBottom(CurrentRowIndex, 21, GetOutlineLevelForSumValues(grouping, 3),
                             CurrentRowIndex - rowAccountsFirstIndex, 2);
                         
@@ -488,8 +488,9 @@ namespace LanvaVan.Base.ReportExpenditure
             // row below uses the next column.
             SetOutlineLevel(1, outlineLevel, collapsedGroup, true, columnName++);
             WriteStrings(2, "Σ");
-            // The row count reaches back to the group header row. For example, a header at row 10
-            // with the Σ row at row 15 covers 5 rows.
+            // The row count reaches back to the group header row, which is not summed, because its
+            // balance refers to this row. For example, a header at row 10 with the Σ row at row 15
+            // gives a count of 5 and sums rows 11 to 14.
             WriteSumIfFormulasBottom(CurrentRowIndex, 21, outlineLevel, CurrentRowIndex - rowGroup,  2);
             FormatAsSubtotal();
             // The group's header row gets the balance of its own Σ row, debit against credit. A

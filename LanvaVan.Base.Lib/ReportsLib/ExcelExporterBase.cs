@@ -137,10 +137,14 @@ namespace LanvaVan.Base.ReportsLib
             WriteSumIfFormulas(row, column, row + 1, row + rows, criterion, columns);
         }
 
-        /// <summary> Wie <see cref="WriteSumIfFormulas(int,int,int,int,int)"/>, über die rows Zeilen über row. </summary>
+        /// <summary>
+        /// Wie <see cref="WriteSumIfFormulas(int,int,int,int,int)"/>, über die Zeilen zwischen der Zeile
+        /// rows Zeilen über row (etwa der Kopfzeile der Gruppe, die selbst nicht mitzählt, weil sie auf
+        /// diese Summe verweisen kann) und row.
+        /// </summary>
         protected void WriteSumIfFormulasBottom(int row, int column, int criterion, int rows, int columns)
         {
-            WriteSumIfFormulas(row, column, row - rows, row - 1, criterion, columns);
+            WriteSumIfFormulas(row, column, row - rows + 1, row - 1, criterion, columns);
         }
 
         /// <summary> In (row, column) der Überhang von A über B, sonst 0. </summary>

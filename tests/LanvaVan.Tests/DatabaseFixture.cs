@@ -8,7 +8,10 @@ using MySql.Data.MySqlClient;
 
 namespace LanvaVan.Tests
 {
-    /// <summary> The program's plugins on a new test database (see db.sh), brought up to date, loaded with tests/data and opened. </summary>
+    /// <summary>
+    /// The program's plugins on a new test database (see db.sh), brought up to date, loaded with tests/data and opened.
+    /// Test classes that use it share the collection "Database", so they never rebuild the database at the same time.
+    /// </summary>
     public class DatabaseFixture : IDisposable
     {
         public static readonly DatabaseConnectionInfo Info = new DatabaseConnectionInfo("test", "lanvavan_test", "127.0.0.1", 3306, "lanvavan", "LanvaVan-2026");
@@ -16,7 +19,8 @@ namespace LanvaVan.Tests
         public DatabaseFixture()
         {
             Execute("DROP DATABASE IF EXISTS lanvavan_test; CREATE DATABASE lanvavan_test CHARACTER SET utf8mb4");
-            Kernel = Program.Start(new FormMain(), new[] { typeof(Program).Assembly, typeof(PluginTransactionDataFacade).Assembly });
+            // The plugin assemblies as the program finds them beside it (here: the ones the tests reference).
+            Kernel = Program.Start(new FormMain(), Program.GetPluginAssemblies(AppDomain.CurrentDomain.BaseDirectory));
             Created = Kernel.GetPlugin<IPluginDatabaseCreation>().CreateDatabase(Info, Info.UserName, Info.Password);
             using (var connection = MySqlUtil.CreateConnection(Info))
             {

@@ -7,6 +7,7 @@ using Xunit;
 
 namespace LanvaVan.Tests
 {
+    [Collection("Database")]
     public class DatabaseTests : IClassFixture<DatabaseFixture>
     {
         private readonly DatabaseFixture _db;

@@ -11,6 +11,7 @@ using Xunit;
 namespace LanvaVan.Tests
 {
     /// <summary> The accounting model on tests/data/lanvavan.sql, through the model facade and the services. </summary>
+    [Collection("Database")]
     public class DomainTests : IClassFixture<DatabaseFixture>
     {
         private readonly DatabaseFixture _db;
