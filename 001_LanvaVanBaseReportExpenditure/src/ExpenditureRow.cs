@@ -266,7 +266,8 @@ namespace LanvaVan.Base.ReportExpenditure
             }
             
             // Distinct drops circles that are found through several open items or several types.
-            return circles.Distinct();
+            // A new open item of a draft is known only to that draft, so the draft itself is added.
+            return circles.Concat(accountingCircles.Where(c => c.GetOpenItems().Any(o => !o.IsPersisted))).Distinct();
         }
         
         private static IEnumerable<IOpenItemAccount> GetBookedOpenItems(IEnumerable<AccountingCircle> accountingCircles)

@@ -99,6 +99,18 @@ namespace LanvaVan.Tests
         }
 
         [Fact]
+        public void DraftWithANewOpenItemIsNotCleared()
+        {
+            var form = Run("SK", new DateTime(2026, 3, 1), new DateTime(2026, 3, 31));
+            form.CompensationVisibility = CompensationVisibility.NotCleared;
+
+            var draft = form.GetData().GetMainGroups().Single(g => g.Number == "4200").GetGroupAccountings().Single(a => a.AccountingCircle.DocumentNumber == "RE-2026-002");
+            Assert.Null(draft.ClearingDate);
+            Assert.Equal(230m, draft.GetOpenItems().Single().Credit);
+            form.Close();
+        }
+
+        [Fact]
         public void ToolStripsRebuildTheGridAndKeepExpandedNodes()
         {
             var form = Run("KST", new DateTime(2025, 1, 1), new DateTime(2025, 12, 31));
