@@ -114,7 +114,10 @@ namespace C1.Win.C1FlexGrid
             if (!match.Success) return null;
             try
             {
-                return (Font)new FontConverter().ConvertFromInvariantString(match.Groups[2].Value.Trim());
+                var parts = match.Groups[2].Value.Split(',').Select(p => p.Trim()).ToList();
+                var style = parts.Skip(2).Select(p => p.StartsWith("style=") ? p.Substring(6) : p)
+                    .Aggregate(FontStyle.Regular, (s, p) => s | (FontStyle)Enum.Parse(typeof(FontStyle), p));
+                return new Font(parts[0], float.Parse(parts[1].Replace("pt", string.Empty), CultureInfo.InvariantCulture), style);
             }
             catch (Exception)
             {

@@ -134,6 +134,21 @@ namespace LanvaVan.Tests
         }
 
         [Fact]
+        public void NamedUserViewKeepsItsColumns()
+        {
+            var form = Run("KST", new DateTime(2025, 1, 1), new DateTime(2025, 12, 31));
+            var view = new NumberNameDescriptionData("1", "Schmal", string.Empty);
+            form.VisibleColumns = new[] { "ColumnNumber", "ColumnName", "ColumnDebit" };
+            form.CreateUserView(view);
+            form.VisibleColumns = Find<ControlExpenditure>(form, "_controlExpenditure").ToggableColumns;
+
+            form.CurrentUserView = null;
+            form.CurrentUserView = view;
+            Assert.Equal(new[] { "ColumnNumber", "ColumnName", "ColumnDebit" }, form.VisibleColumns);
+            form.Close();
+        }
+
+        [Fact]
         public void ExportWritesTheGroupsWithWorkingSumFormulas()
         {
             var form = Run("KST", new DateTime(2025, 1, 1), new DateTime(2025, 12, 31));
