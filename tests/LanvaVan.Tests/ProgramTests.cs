@@ -31,7 +31,7 @@ namespace LanvaVan.Tests
         public void RegisteredMenuEntryRunsItsFunctionWhenClicked()
         {
             var formMain = new FormMain();
-            Program.Start(formMain, new[] { typeof(Program).Assembly, typeof(ProgramTests).Assembly });
+            var kernel = Program.Start(formMain, new[] { typeof(Program).Assembly, typeof(ProgramTests).Assembly });
 
             var system = formMain.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "System");
             var entry = system.DropDownItems.OfType<ToolStripMenuItem>().Single(i => i.Text == "Testfunktion");
@@ -39,6 +39,8 @@ namespace LanvaVan.Tests
             entry.PerformClick();
 
             Assert.Equal(1, TestFunction.Calls);
+            // Stopped, so its plugins stop listening to the windows of later tests.
+            kernel.Stop();
         }
 
         [Fact]
