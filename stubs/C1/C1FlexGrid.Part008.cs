@@ -1,6 +1,6 @@
 // Stand-in for ComponentOne's C1FlexGrid (not served): the members that part 008's
 // ControlBankMovements calls besides those of C1FlexGrid.cs: hit test, auto-sizing, selection with
-// scrolling, a row's own style and the merge, sort and clipboard settings (kept, not acted on).
+// scrolling and the merge setting of the fixed rows (kept, not acted on).
 using System;
 using System.Drawing;
 using System.Linq;
@@ -8,10 +8,6 @@ using System.Windows.Forms;
 
 namespace C1.Win.C1FlexGrid
 {
-    public enum AllowMergingEnum { None, Free, RestrictRows, RestrictCols, RestrictAll, Fixed, Spill, Nodes }
-
-    public enum AllowSortingEnum { None, SingleColumn, MultiColumn }
-
     /// <summary>The cell under the mouse; -1 outside the cells.</summary>
     public class HitTestInfo
     {
@@ -23,10 +19,6 @@ namespace C1.Win.C1FlexGrid
     public partial class C1FlexGrid
     {
         public AllowMergingEnum AllowMergingFixed { get; set; }
-
-        public AllowSortingEnum AllowSorting { get; set; }
-
-        public bool AutoClipboard { get; set; }
 
         public HitTestInfo HitTest()
         {
@@ -53,23 +45,6 @@ namespace C1.Win.C1FlexGrid
         {
             MoveCursor(row, col);
             if (show) ShowCell(row, col);
-        }
-    }
-
-    public partial class Row
-    {
-        /// <summary>A style of this row alone, created from its current style on first use.</summary>
-        public CellStyle StyleNew
-        {
-            get
-            {
-                if (_style == null || !_style.Name.StartsWith("Row#"))
-                {
-                    var from = _style ?? Grid.Styles.Normal;
-                    Style = new CellStyle(Grid, "Row#" + index, from.BackColor, from.ForeColor);
-                }
-                return _style;
-            }
         }
     }
 }
