@@ -13,7 +13,7 @@ using System.Xml;
 
 namespace LanvaVan.Documents.AdapterLanvaVan
 {
-	public sealed class PluginAdapterLanvaVan : MelnoFen.Kernel.Classes.Plugin, IPluginAdapterLanvaVan
+	public sealed class PluginAdapterLanvaVan : global::MelnoFen.Kernel.Classes.Plugin, IPluginAdapterLanvaVan
 	{
 		private readonly string _ns;
 
@@ -89,6 +89,16 @@ namespace LanvaVan.Documents.AdapterLanvaVan
 				_selectDocumentInfoById = "select_document_info_by_id_external_dms";
 				_selectDocumentInfoByFolder = "select_document_info_by_folder_external_dms";
 				_insertDocumentInfo = "create_document_external_dms";
+			}
+			else
+			{
+				// Eine spätere Ladung ohne "1" (etwa einer anderen Datenbank) stellt die
+				// Standard-Anweisungen wieder her, passend zum Zeilenaufbau oben.
+				_selectDocumentInfo = "select_document_info";
+				_selectDocumentInfoWhereIdGreaterThan = "select_document_info_where_id_greater_than";
+				_selectDocumentInfoById = "select_document_info_by_id";
+				_selectDocumentInfoByFolder = "select_document_info_by_folder";
+				_insertDocumentInfo = "create_document";
 			}
 		}
 

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading.Tasks;
 using LanvaVan.Base.Lib;
 using LanvaVan.MelnoFen.Host;
 using LanvaVan.MelnoFen.Lib;
@@ -13,19 +14,33 @@ namespace LanvaVan.Tests
     {
         public static readonly DatabaseConnectionInfo Info = new DatabaseConnectionInfo("test", "lanvavan_test", "127.0.0.1", 3306, "lanvavan", "LanvaVan-2026");
 
-        public DatabaseFixture()
+        public DatabaseFixture() : this("lanvavan.sql")
+        {
+        }
+
+        /// <summary> Loads the given files of tests/data and waits until the settings and accounting units have had their first load, which the document plugins observe. </summary>
+        protected DatabaseFixture(params string[] data)
         {
             Execute("DROP DATABASE IF EXISTS lanvavan_test; CREATE DATABASE lanvavan_test CHARACTER SET utf8mb4");
             Kernel = Program.Start(new FormMain(), new[] { typeof(Program).Assembly, typeof(PluginTransactionDataFacade).Assembly,
-                                                           typeof(Base.DeleteDraft.PluginDeleteDraft).Assembly, typeof(Base.ReportLockedAccounts.PluginReportLockedAccounts).Assembly });
+                                                           typeof(Base.DeleteDraft.PluginDeleteDraft).Assembly, typeof(Base.ReportLockedAccounts.PluginReportLockedAccounts).Assembly,
+                                                           typeof(Documents.AdapterLanvaVan.PluginAdapterLanvaVan).Assembly });
             Created = Kernel.GetPlugin<IPluginDatabaseCreation>().CreateDatabase(Info, Info.UserName, Info.Password);
             using (var connection = MySqlUtil.CreateConnection(Info))
             {
-                new MySqlScript(connection, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "lanvavan.sql"))).Execute();
+                foreach (var file in data)
+                {
+                    new MySqlScript(connection, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", file))).Execute();
+                }
             }
+            var settings = new TaskCompletionSource<bool>();
+            var units = new TaskCompletionSource<bool>();
+            Get<IPluginModelFacade>().ObserveInitialLoadComplete<Setting>((s, e) => settings.TrySetResult(true));
+            Get<IPluginModelFacade>().ObserveInitialLoadComplete<IAccountingUnit>((s, e) => units.TrySetResult(true));
             Kernel.GetPlugin<IPluginDbConnection>().Active = Info;
             // Loads every model, as the models' own loading does in the background once the database opens.
             Get<IPluginModelFacade>().Select<IUserCreatedObject>();
+            Task.WaitAll(new Task[] { settings.Task, units.Task }, TimeSpan.FromSeconds(30));
         }
 
         public MicroKernel Kernel { get; }
