@@ -1,8 +1,10 @@
 #!/bin/sh
-# Starts MariaDB if it isn't running, builds the program if needed and starts it.
+# Starts MariaDB and the stand-in of the document server if they aren't running, builds the program if
+# needed and starts it.
 set -e
 cd "$(dirname "$0")"
 ./db.sh
-[ -e bin/LanvaVan.exe ] || dotnet build LanvaVan.sln
+[ -e bin/LanvaVan.exe ] && [ -e bin/DmsServer.exe ] || dotnet build LanvaVan.sln
 export MONO_IOMAP=all
+pgrep -f bin/DmsServer.exe >/dev/null || (mono bin/DmsServer.exe 7001 bin/DmsServer >bin/DmsServer.log 2>&1 &)
 exec mono bin/LanvaVan.exe

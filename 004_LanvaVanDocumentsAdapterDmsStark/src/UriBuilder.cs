@@ -217,21 +217,18 @@ namespace LanvaVan.Documents.AdapterDmsStarke
       private string GetUriPartLookupDataToSet(INumberNameDescriptionObject[] lookupData)
       {
          var sb = new StringBuilder(lookupData.Length * 3);
-         // Throws IndexOutOfRangeException when lookupData is empty; a null array throws
-         // NullReferenceException.
-         var last = lookupData[lookupData.Length - 1];
-         // Always writes the 55 rows "001" to "055" with long names "Kostenstelle 1" to
-         // "Kostenstelle 55"; the entries of lookupData are never read. An empty array still
-         // throws on the line above.
-         for (int i = 1; i <= 55; i++)
+         // A null array throws NullReferenceException; an empty one writes no rows.
+         var last = lookupData.Length - 1;
+         // Writes one row per entry of lookupData: its number and, as long name, its name; the
+         // short name stays empty.
+         for (int i = 0; i <= last; i++)
          {
             sb.AppendLine("{");
-            // PadLeft(3, '0') turns 7 into "007" and leaves 100 as "100".
-            sb.AppendLine(GetInDoubleQuotationMark("Nummer") + ": " + GetInDoubleQuotationMark(i.ToString().PadLeft(3, "0".ToCharArray()[0])) + ",");
-            sb.AppendLine(GetInDoubleQuotationMark("Langbezeichnung") + ": " + GetInDoubleQuotationMark("Kostenstelle " + i) + ",");
+            sb.AppendLine(GetInDoubleQuotationMark("Nummer") + ": " + GetInDoubleQuotationMark(lookupData[i].Number) + ",");
+            sb.AppendLine(GetInDoubleQuotationMark("Langbezeichnung") + ": " + GetInDoubleQuotationMark(lookupData[i].Name) + ",");
             sb.AppendLine(GetInDoubleQuotationMark("Kurzbezeichnung") + ": " + GetInDoubleQuotationMark(string.Empty));
             // The last object gets no trailing comma, so the array stays valid JSON.
-            if (i == 55)
+            if (i == last)
             {
                sb.Append("}");
             }

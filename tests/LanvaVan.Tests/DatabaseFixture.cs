@@ -24,7 +24,7 @@ namespace LanvaVan.Tests
             Execute("DROP DATABASE IF EXISTS lanvavan_test; CREATE DATABASE lanvavan_test CHARACTER SET utf8mb4");
             Kernel = Program.Start(new FormMain(), new[] { typeof(Program).Assembly, typeof(PluginTransactionDataFacade).Assembly,
                                                            typeof(Base.DeleteDraft.PluginDeleteDraft).Assembly, typeof(Base.ReportLockedAccounts.PluginReportLockedAccounts).Assembly,
-                                                           typeof(Documents.AdapterLanvaVan.PluginAdapterLanvaVan).Assembly });
+                                                           typeof(Documents.AdapterLanvaVan.PluginAdapterLanvaVan).Assembly, typeof(Documents.AdapterDmsStarke.PluginAdapterDmsStarke).Assembly });
             Created = Kernel.GetPlugin<IPluginDatabaseCreation>().CreateDatabase(Info, Info.UserName, Info.Password);
             using (var connection = MySqlUtil.CreateConnection(Info))
             {
@@ -67,7 +67,7 @@ namespace LanvaVan.Tests
             }
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             Kernel.Stop();
         }

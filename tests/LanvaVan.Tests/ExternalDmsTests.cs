@@ -1,0 +1,70 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using LanvaVan.Documents.Lib;
+using LanvaVan.MelnoFen.Lib;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace LanvaVan.Tests
+{
+    /// <summary> Part 004: the program's external adapter against the stand-in of the document server. </summary>
+    public class ExternalDmsTests : IClassFixture<ExternalDmsFixture>
+    {
+        private readonly ExternalDmsFixture _dms;
+        private readonly IPluginAdapter _adapter;
+
+        public ExternalDmsTests(ExternalDmsFixture dms)
+        {
+            _dms = dms;
+            Assert.True(dms.Get<IPluginAuth>().TryLogin("admin", "LanvaVan1!"));
+            _adapter = dms.Kernel.GetPlugins<IPluginAdapter>().Single(a => !a.IsDefault);
+        }
+
+        /// <summary> A file in which the stand-in keeps what it is sent. </summary>
+        private JToken Kept(string file)
+        {
+            return JToken.Parse(File.ReadAllText(Path.Combine(_dms.Folder, file)), new JsonLoadSettings { CommentHandling = CommentHandling.Ignore });
+        }
+
+        [Fact]
+        public void ReadyDocumentsComeWithTheirFieldsThePdfByteForByteAndASetStatusIsKept()
+        {
+            var ready = _adapter.GetDocumentInfosReadyToTransferToLanvaVan().Result;
+
+            Assert.Equal(new int?[] { 4711, 4712, 4713 }, ready.Documents.Select(d => d.IdExternalDms));
+            var first = ready.Documents[0];
+            Assert.Equal(new object[] { 3, "RE-2026-001", "Strom Januar", 238m, new DateTime(2026, 1, 18), "Lieferantennummer: 70001; Lieferant: Stadtwerke; Kostenstelle: 100" },
+                         new object[] { ready.Count, first.DocumentNumber, first.AccountingText, first.AmountGross, first.AccountingDate, first.AccountingHint });
+            Assert.Equal(File.ReadAllBytes(Path.Combine(_dms.Folder, "documents", "4711.pdf")), _adapter.GetDocument(first, null).Result);
+
+            _adapter.SetStatusTransferredAndBookedInExternalDms(4711, "8").Wait();
+
+            Assert.Equal(new int?[] { 4712, 4713 }, _adapter.GetDocumentInfosReadyToTransferToLanvaVan().Result.Documents.Select(d => d.IdExternalDms));
+            var index = Kept("documents.json").Single(d => (int)d["id"] == 4711)["index"];
+            Assert.Equal(new[] { "8", "4", "1" }, new[] { 10014, 10019, 10020 }.Select(id => (string)index.Single(i => (int)i["id"] == id)["value"]));
+        }
+
+        [Fact]
+        public void GermanDatesAndAmountsOfTheServerAreReadWhateverTheCulture()
+        {
+            var culture = CultureInfo.DefaultThreadCurrentCulture;
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.GetCultureInfo("en-US");
+            try
+            {
+                var found = _adapter.GetDocumentInfosReadyToTransferToLanvaVan().Result.Documents.Single(d => d.IdExternalDms == 4712);
+                var info = _adapter.GetDocumentInfo(12, 4712).Result;
+
+                Assert.Equal(new object[] { new DateTime(2025, 12, 31), 1234.5m }, new object[] { found.AccountingDate, found.AmountGross });
+                Assert.Equal(new object[] { 12, "Rechnung Bürobedarf Dezember 2025", new DateTime(2025, 12, 31), 1234.5m, "Lieferantennummer: 70002; Lieferant: Bürobedarf GmbH; Kostenstelle: 100, 200" },
+                             new object[] { info.Id, info.Name, info.DocumentDate, info.AmountGross, info.AccountingHint });
+            }
+            finally
+            {
+                CultureInfo.DefaultThreadCurrentCulture = culture;
+            }
+        }
+    }
+}
