@@ -24,7 +24,8 @@ namespace LanvaVan.Tests
             Execute("DROP DATABASE IF EXISTS lanvavan_test; CREATE DATABASE lanvavan_test CHARACTER SET utf8mb4");
             Kernel = Program.Start(new FormMain(), new[] { typeof(Program).Assembly, typeof(PluginTransactionDataFacade).Assembly,
                                                            typeof(Base.DeleteDraft.PluginDeleteDraft).Assembly, typeof(Base.ReportLockedAccounts.PluginReportLockedAccounts).Assembly,
-                                                           typeof(Documents.AdapterLanvaVan.PluginAdapterLanvaVan).Assembly, typeof(Documents.AdapterDmsStarke.PluginAdapterDmsStarke).Assembly });
+                                                           typeof(Documents.AdapterLanvaVan.PluginAdapterLanvaVan).Assembly, typeof(Documents.AdapterDmsStarke.PluginAdapterDmsStarke).Assembly,
+                                                           typeof(Documents.AccountExportToExternalDms.PluginAccountExportToExternalDms).Assembly });
             Created = Kernel.GetPlugin<IPluginDatabaseCreation>().CreateDatabase(Info, Info.UserName, Info.Password);
             using (var connection = MySqlUtil.CreateConnection(Info))
             {

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows.Forms;
+using LanvaVan.Base.Lib;
 using LanvaVan.Documents.Lib;
 using LanvaVan.MelnoFen.Lib;
 using Xunit;
@@ -10,10 +12,12 @@ namespace LanvaVan.Tests
     /// <summary> Part 005: folders and documents (content in chunks) in the database through the program's default adapter. </summary>
     public class DocumentTests : IClassFixture<DatabaseFixture>
     {
+        private readonly DatabaseFixture _db;
         private readonly IPluginAdapterLanvaVan _adapter;
 
         public DocumentTests(DatabaseFixture db)
         {
+            _db = db;
             Assert.True(db.Get<IPluginAuth>().TryLogin("admin", "LanvaVan1!"));
             _adapter = db.Get<IPluginAdapterLanvaVan>();
         }
@@ -54,6 +58,15 @@ namespace LanvaVan.Tests
             Assert.Null(_adapter.GetDocumentInfo(id, null).Result);
             Assert.False(_adapter.ExistsHash("hash-strom-januar").Result);
             Assert.DoesNotContain(_adapter.GetFolders().Result, f => f.Id == january.Id);
+        }
+
+        [Fact]
+        public void AccountExportIsNotOfferedWithoutTheExternalDocumentServer()
+        {
+            var context = new Context { ToolStrip = new ContextMenuStrip() };
+            context.SetRange(_db.Get<IPluginModelFacade>().GetAvailable<IMainAccountType>().Where(t => t.Number == "KR"));
+
+            Assert.DoesNotContain(context.ToolStrip.Items.OfType<ToolStripItem>(), i => i.Text == "Konten an das externe DMS übertragen");
         }
     }
 }

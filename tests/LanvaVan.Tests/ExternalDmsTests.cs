@@ -2,6 +2,8 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
+using LanvaVan.Base.Lib;
 using LanvaVan.Documents.Lib;
 using LanvaVan.MelnoFen.Lib;
 using Newtonsoft.Json;
@@ -10,7 +12,7 @@ using Xunit;
 
 namespace LanvaVan.Tests
 {
-    /// <summary> Part 004: the program's external adapter against the stand-in of the document server. </summary>
+    /// <summary> Parts 004 and 003: the program's external adapter and the account export against the stand-in of the document server. </summary>
     public class ExternalDmsTests : IClassFixture<ExternalDmsFixture>
     {
         private readonly ExternalDmsFixture _dms;
@@ -27,6 +29,44 @@ namespace LanvaVan.Tests
         private JToken Kept(string file)
         {
             return JToken.Parse(File.ReadAllText(Path.Combine(_dms.Folder, file)), new JsonLoadSettings { CommentHandling = CommentHandling.Ignore });
+        }
+
+        private IAccountType Type(string number)
+        {
+            return _dms.Get<IPluginModelFacade>().GetAvailable<IAccountType>().Single(t => t.Number == number && t.MandatoryClient.Number == "1000");
+        }
+
+        /// <summary> The entry "Konten an das externe DMS übertragen" of the account type's context menu, or null. </summary>
+        private static ToolStripMenuItem Export(IAccountType type)
+        {
+            var context = new Context { ToolStrip = new ContextMenuStrip() };
+            context.SetRange(new[] { type });
+            return context.ToolStrip.Items.OfType<ToolStripMenuItem>().SingleOrDefault(i => i.Text == "Konten an das externe DMS übertragen");
+        }
+
+        private string[] Lookup(int lookupId)
+        {
+            return Kept(Path.Combine("lookups", lookupId + ".json"))["importdata"].Select(r => r["Nummer"] + " " + r["Langbezeichnung"]).ToArray();
+        }
+
+        [Fact]
+        public void ExportOfKreditorenSendsTheirAccountsWithTheExplicitOnesAndTheServerHoldsExactlyThose()
+        {
+            Export(Type("KR")).PerformClick();
+
+            // 70002 is locked and 70003 is not to be provided; 10001 (Debitoren) and 4900 (locked) are marked explicitly.
+            Assert.Equal(new[] { "10001 Mitglied Meier", "70001 Stadtwerke" }, Lookup(1));
+        }
+
+        [Fact]
+        public void ExportIsOfferedOnTaggedTypesOnlyAndSendsTheCostCentres()
+        {
+            Assert.Null(Export(Type("SK")));
+            Assert.Null(Export(Type("DB")));
+
+            Export(Type("KST")).PerformClick();
+
+            Assert.Equal(new[] { "100 Verwaltung" }, Lookup(2));
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 -- Data to try the program and for the tests: two clients with account types and accounts (some locked,
--- some open items), booked circles over 2025 and 2026 (one of them cancelled) and two drafts.
+-- some open items, some tagged for the export to the external document server), booked circles over
+-- 2025 and 2026 (one of them cancelled) and two drafts.
 -- Load it into a database that the program has brought up to date: mysql -h 127.0.0.1 -u lanvavan -p lanvavan < tests/data/lanvavan.sql
 INSERT INTO accounting_unit (id, number, name, description, currency_symbol, decimals, is_default, user_creation, time_creation) VALUES
   (1, 'EUR', 'Euro', '', '€', 2, 'true', 1, NOW());
@@ -13,26 +14,27 @@ INSERT INTO mandatory_client (id, number, name, description, user_creation, time
   (2, '2000', 'Beispiel GmbH', '', 1, NOW());
 INSERT INTO account_type (id, mandatory_client, kind, degree, main, open_item, number, name, description, user_creation, time_creation) VALUES
   (1, 1, 'Main', 'Main', NULL, 'false', 'SK', 'Sachkonten', '', 1, NOW()),
-  (2, 1, 'Main', 'Contrahierter', NULL, 'true', 'KR', 'Kreditoren', '', 1, NOW()),
+  (2, 1, 'Main', 'Contrahierter', NULL, 'true', 'KR', 'Kreditoren', '#Merkmale:Kreditoren', 1, NOW()),
   (3, 1, 'OpenItem', 'OpenItem', 2, 'false', 'OP-KR', 'Offene Posten Kreditoren', '', 1, NOW()),
   (4, 1, 'Main', 'Contrahierter', NULL, 'true', 'DB', 'Debitoren', '', 1, NOW()),
   (5, 1, 'OpenItem', 'DEBITOR', 4, 'false', 'OP-DB', 'Offene Posten Debitoren', '', 1, NOW()),
-  (6, 1, 'Internal', 'Internal', 1, 'false', 'KST', 'Kostenstellen', '', 1, NOW()),
+  (6, 1, 'Internal', 'Internal', 1, 'false', 'KST', 'Kostenstellen', '#Merkmale:Kostenstellen', 1, NOW()),
   (7, 2, 'Main', 'Main', NULL, 'false', 'SK', 'Sachkonten', '', 1, NOW());
 INSERT INTO account (id, account_type, kind, use_open_items, main_account, number, name, description, term_start, terms, category, is_locked, user_creation, time_creation) VALUES
   (1, 1, 'Main', 'false', NULL, '1200', 'Bank', '', '2025-01-01', '', NULL, 'false', 1, NOW()),
   (2, 1, 'Main', 'false', NULL, '4200', 'Raumkosten', '', '2025-01-01', '', NULL, 'false', 1, NOW()),
-  (3, 1, 'Main', 'false', NULL, '4900', 'Sonstige Kosten', '', '2025-01-01', '', NULL, 'true', 1, NOW()),
+  (3, 1, 'Main', 'false', NULL, '4900', 'Sonstige Kosten', '#Merkmale:Bereitstellung Konto für externes DMS=explizit Kreditor / Lieferant', '2025-01-01', '', NULL, 'true', 1, NOW()),
   (4, 1, 'Main', 'false', NULL, '8000', 'Erlöse', '', '2025-01-01', '', NULL, 'false', 1, NOW()),
   (5, 2, 'Main', 'true', NULL, '70001', 'Stadtwerke', '', '2025-01-01', '', 'Energie', 'false', 1, NOW()),
   (6, 2, 'Main', 'true', NULL, '70002', 'Bürobedarf GmbH', '', '2025-01-01', '', NULL, 'true', 1, NOW()),
   (7, 3, 'OpenItem', 'false', 5, 'RE-2025-001', 'Strom 2025', '', '2025-03-15', '14:2;30:0', NULL, 'false', 1, NOW()),
   (8, 3, 'OpenItem', 'false', 5, 'RE-2026-001', 'Strom 2026', '', '2026-01-20', '30:0', NULL, 'false', 1, NOW()),
-  (9, 4, 'Main', 'true', NULL, '10001', 'Mitglied Meier', '', '2025-01-01', '', NULL, 'false', 1, NOW()),
+  (9, 4, 'Main', 'true', NULL, '10001', 'Mitglied Meier', '#Merkmale:Bereitstellung Konto für externes DMS=explizit Kreditor / Lieferant', '2025-01-01', '', NULL, 'false', 1, NOW()),
   (10, 5, 'OpenItem', 'false', 9, 'MB-2026-01', 'Beitrag 2026', '', '2026-02-05', '14:0', NULL, 'false', 1, NOW()),
   (11, 6, 'Internal', 'false', NULL, '100', 'Verwaltung', '', '2025-01-01', '', NULL, 'false', 1, NOW()),
   (12, 7, 'Main', 'false', NULL, '1000', 'Kasse', '', '2025-01-01', '', NULL, 'false', 1, NOW()),
-  (13, 7, 'Main', 'false', NULL, '6000', 'Aufwand', '', '2025-01-01', '', NULL, 'false', 1, NOW());
+  (13, 7, 'Main', 'false', NULL, '6000', 'Aufwand', '', '2025-01-01', '', NULL, 'false', 1, NOW()),
+  (14, 2, 'Main', 'true', NULL, '70003', 'Hausverwaltung Schmidt', '#Merkmale:Bereitstellung Konto für externes DMS=nicht bereitstellen', '2025-01-01', '', NULL, 'false', 1, NOW());
 INSERT INTO accounting_circle (id, accounting_unit, assessment, document_type, id_canceled, source_reference, user_creation, time_creation) VALUES
   (1, 1, NULL, 1, NULL, 0, 1, NOW()),
   (2, 1, NULL, 2, NULL, 0, 1, NOW()),
