@@ -78,7 +78,14 @@ namespace LanvaVan.Tests
             var first = ready.Documents[0];
             Assert.Equal(new object[] { 3, "RE-2026-001", "Strom Januar", 238m, new DateTime(2026, 1, 18), "Lieferantennummer: 70001; Lieferant: Stadtwerke; Kostenstelle: 100" },
                          new object[] { ready.Count, first.DocumentNumber, first.AccountingText, first.AmountGross, first.AccountingDate, first.AccountingHint });
-            Assert.Equal(File.ReadAllBytes(Path.Combine(_dms.Folder, "documents", "4711.pdf")), _adapter.GetDocument(first, null).Result);
+            // Taken over, the document keeps only its data in LanvaVan; its PDF stays on the server.
+            var folder = new Folder { Name = "Aus dem DMS" };
+            _adapter.Create(folder).Wait();
+            first.Folder = folder.Id;
+            first.Hash = "dms-4711";
+            var stored = _adapter.GetDocumentInfo(_adapter.Create(first, new byte[0], null).Result, null).Result;
+            Assert.Equal(4711, stored.IdExternalDms);
+            Assert.Equal(File.ReadAllBytes(Path.Combine(_dms.Folder, "documents", "4711.pdf")), _adapter.GetDocument(stored, null).Result);
 
             _adapter.SetStatusTransferredAndBookedInExternalDms(4711, "8").Wait();
 
