@@ -269,7 +269,15 @@ namespace C1.Win.C1FlexGrid
             using (var brush = new SolidBrush(fore))
             {
                 var format = last > c ? GetFormat(TextAlignEnum.LeftCenter, null) : GetFormat(Cols[c].TextAlign, GetData(r, c));
-                g.DrawString(text, GetCellFont(r, c), brush, textRect, format);
+                var font = GetCellFont(r, c);
+                g.DrawString(text, font, brush, textRect, format);
+                if (font.Strikeout && text.Length > 0)
+                {
+                    // Drawn here as well, because Mono's GDI+ leaves the line out.
+                    var width = Math.Min(g.MeasureString(text, font).Width, textRect.Width);
+                    var left = format.Alignment == StringAlignment.Far ? textRect.Right - width : textRect.Left;
+                    using (var pen = new Pen(fore)) g.DrawLine(pen, left, rect.Y + rect.Height / 2f, left + width, rect.Y + rect.Height / 2f);
+                }
             }
             using (var pen = new Pen(SystemColors.ControlLight))
             {
