@@ -70,7 +70,7 @@ namespace LanvaVan.Tests
         /// <summary> A booked-looking circle with one row per (amount, debit accounts, credit accounts). </summary>
         private AccountingCircle Circle(DateTime date, params Tuple<decimal, string[], string[]>[] rows)
         {
-            var circle = new AccountingCircle(_facade.Default<IAccountingUnit>(), null, null, _db.Get<IPluginAuth>().Current);
+            var circle = new AccountingCircle(_facade.Default<IAccountingUnit>(), null, _facade.Default<IDocumentType>(), _db.Get<IPluginAuth>().Current);
             circle.Add(new AccountingCircleData(date, date, "T-1", "Test", string.Empty, circle.UserCreation));
             foreach (var r in rows)
             {
@@ -95,6 +95,21 @@ namespace LanvaVan.Tests
             Assert.Contains("Vorjahr", Find<ComboBox>(form, "_comboBoxDatePeriods").Items.Cast<object>().Select(p => p.ToString()));
             Assert.Equal(new[] { "-", "100" }, form.GetData().GetMainGroups().Select(g => g.Number));
             Assert.True(Find<Button>(form, "_buttonExport").Enabled && Find<Button>(form, "_buttonPrint").Enabled);
+            Assert.True(_db.Get<IPluginAuth>().Access("report/groupedaccount/1execute"));
+
+            // A booking anywhere runs the open report again.
+            var before = form.GetData();
+            using (var scope = new System.Transactions.TransactionScope())
+            {
+                _db.Get<IPluginTransactionDataFacade>().Book(new List<AccountingCircle> { Circle(new DateTime(2027, 1, 4), Row(10m, "4200 100", "1200")) });
+                scope.Complete();
+            }
+            for (var i = 0; i < 500 && form.GetData() == before; i++)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
+            }
+            Assert.NotSame(before, form.GetData());
             form.Close();
         }
 
