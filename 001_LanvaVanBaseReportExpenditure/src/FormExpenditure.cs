@@ -333,10 +333,10 @@ namespace LanvaVan.Base.ReportExpenditure
             
             _controlExpenditure.Set(data);
 
-            // Print and export are enabled only after data has been set. Any change of settings or
-            // period goes through Clear and disables them again.
-            _buttonPrint.Enabled = true;
-            _buttonExport.Enabled = true;
+            // Print and export are enabled only after data has been set, and only with their right.
+            // Any change of settings or period goes through Clear and disables them again.
+            _buttonPrint.Enabled = _allowPrint;
+            _buttonExport.Enabled = _allowExport;
         }
 
         // *******************************
