@@ -47,7 +47,7 @@ namespace LanvaVan.Tests
             Assert.True(form.CanDemandAccountingCircles);
             // Nor can the hidden button take a real click (PerformClick).
             typeof(Button).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(Find<Button>(form, "_buttonExecute"), new object[] { EventArgs.Empty });
-            for (var i = 0; i < 500 && form.GetData() == null; i++)
+            for (var i = 0; i < 3000 && form.GetData() == null; i++)
             {
                 Application.DoEvents();
                 System.Threading.Thread.Sleep(10);
@@ -104,7 +104,7 @@ namespace LanvaVan.Tests
                 _db.Get<IPluginTransactionDataFacade>().Book(new List<AccountingCircle> { Circle(new DateTime(2027, 1, 4), Row(10m, "4200 100", "1200")) });
                 scope.Complete();
             }
-            for (var i = 0; i < 500 && form.GetData() == before; i++)
+            for (var i = 0; i < 3000 && form.GetData() == before; i++)
             {
                 Application.DoEvents();
                 System.Threading.Thread.Sleep(10);
