@@ -86,7 +86,7 @@ namespace LanvaVan.Base.ReportExpenditure
         public DateTime? EqualzationDate => _controlDateEqualization.Date;
         public int SelectedReport => _controlReport.SelectedReport;
 
-        public void AddRange(string[] reportPresets)
+        public void AddRange(params string[] reportPresets)
         {
             // The presets must be neither null nor empty.
             Condition.ArgumentIsNotNull(reportPresets, nameof(reportPresets));
@@ -173,6 +173,7 @@ namespace LanvaVan.Base.ReportExpenditure
         protected override void Prepare(FormExpenditure form)
         {
             form.AddDatePeriods(PluginDatePeriods.GetDatePeriods().ToArray());
+            form.DefaultAccountingUnit = PluginModelFacade.Default<IAccountingUnit>();
 
             form.DemandAccountingCircles += form_DemandAccountingCircles;
             form.Closing += Form_Closing;
@@ -265,7 +266,8 @@ namespace LanvaVan.Base.ReportExpenditure
             }
             
             // Distinct drops circles that are found through several open items or several types.
-            return circles.Distinct();
+            // A new open item of a draft is known only to that draft, so the draft itself is added.
+            return circles.Concat(accountingCircles.Where(c => c.GetOpenItems().Any(o => !o.IsPersisted))).Distinct();
         }
         
         private static IEnumerable<IOpenItemAccount> GetBookedOpenItems(IEnumerable<AccountingCircle> accountingCircles)

@@ -10,7 +10,10 @@ using MySql.Data.MySqlClient;
 
 namespace LanvaVan.Tests
 {
-    /// <summary> The program's plugins on a new test database (see db.sh), brought up to date, loaded with tests/data and opened. </summary>
+    /// <summary>
+    /// The program's plugins on a new test database (see db.sh), brought up to date, loaded with tests/data and opened.
+    /// Test classes that use it share the collection "Database", so they never rebuild the database at the same time.
+    /// </summary>
     public class DatabaseFixture : IDisposable
     {
         public static readonly DatabaseConnectionInfo Info = new DatabaseConnectionInfo("test", "lanvavan_test", "127.0.0.1", 3306, "lanvavan", "LanvaVan-2026");
@@ -23,7 +26,7 @@ namespace LanvaVan.Tests
         protected DatabaseFixture(params string[] data)
         {
             Execute("DROP DATABASE IF EXISTS lanvavan_test; CREATE DATABASE lanvavan_test CHARACTER SET utf8mb4");
-            Kernel = Program.Start(new FormMain(), new[] { typeof(Program).Assembly, typeof(PluginTransactionDataFacade).Assembly, typeof(PaymentSetting).Assembly,
+            Kernel = Program.Start(new FormMain(), new[] { typeof(Program).Assembly, typeof(PluginTransactionDataFacade).Assembly, typeof(Base.ReportExpenditure.PluginReportExpenditure).Assembly, typeof(PaymentSetting).Assembly,
                                                            typeof(Base.DeleteDraft.PluginDeleteDraft).Assembly, typeof(Base.ReportLockedAccounts.PluginReportLockedAccounts).Assembly,
                                                            typeof(Documents.AdapterLanvaVan.PluginAdapterLanvaVan).Assembly, typeof(Documents.AdapterDmsStarke.PluginAdapterDmsStarke).Assembly,
                                                            typeof(Documents.AccountExportToExternalDms.PluginAccountExportToExternalDms).Assembly });
