@@ -7,7 +7,6 @@ namespace LanvaVan.MelnoFen.Host
     {
         public PluginModelUserData()
         {
-            AutoLoad = true;
             Config = @"<config xmlns=""http://lanvavan.de/DBConfig"">
   <datamapping name=""id"" type=""Int32"" length=""11""/>
   <datamapping name=""pass_hash"" type=""VarChar"" length=""27""/>

@@ -24,6 +24,9 @@ namespace LanvaVan.MelnoFen.Host
                 // Erst die Datenbank, dann die Anmeldung; wer eins davon abbricht, beendet das Programm.
                 if (kernel.GetPlugin<PluginDbConnection>().Open())
                 {
+                    // Die Modelle laden nacheinander in diesem Thread; gleichzeitig ladende Modelle,
+                    // die einander nachschlagen, würden aufeinander warten.
+                    kernel.GetPlugin<IPluginModelFacade>().Select<IUserCreatedObject>();
                     kernel.GetPlugin<IPluginFunctionLogin>().Login();
                     if (kernel.GetPlugin<IPluginAuth>().Current != null)
                     {

@@ -5,6 +5,8 @@ namespace LanvaVan.Base.Lib
         public PluginModelAccountingUnit()
             : base("accounting_unit", null, "number:text", "name:text", "description:text", "currency_symbol:text", "decimals:id", "is_default:text")
         {
+            // Das Dokumentenarchiv (Teil 005) beobachtet das erste Laden.
+            AutoLoad = true;
         }
 
         protected override AccountingUnit RowToObject()
