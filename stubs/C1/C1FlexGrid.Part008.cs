@@ -1,6 +1,6 @@
 // Stand-in for ComponentOne's C1FlexGrid (not served): the members that part 008's
-// ControlBankMovements calls besides those of C1FlexGrid.cs: hit test, auto-sizing, selection with
-// scrolling and the merge setting of the fixed rows (kept, not acted on).
+// ControlBankMovements calls besides those of C1FlexGrid.cs and the Part001 files: hit test,
+// auto-sizing, selection with scrolling and the merge setting of the fixed rows (kept, not acted on).
 using System;
 using System.Drawing;
 using System.Linq;
