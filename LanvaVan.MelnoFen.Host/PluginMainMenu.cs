@@ -71,6 +71,37 @@ namespace LanvaVan.MelnoFen.Host
             _beforeShow[path].Add(beforeShow);
         }
 
+        /// <summary>
+        /// Zeigt ein Formular des Menüeintrags: zuerst laufen die vor dem Anzeigen registrierten Aktionen,
+        /// dann erscheint es als Dialog oder im Hauptfenster; bis zum Schließen zählt es zu den gezeigten Formularen des Pfades.
+        /// </summary>
+        public void Show(string path, Form form, bool dialog)
+        {
+            if (_beforeShow.TryGetValue(path, out var beforeShow))
+            {
+                beforeShow.ForEach(action => action(form));
+            }
+            if (!_shownForms.ContainsKey(path))
+            {
+                _shownForms.Add(path, new List<Form>());
+            }
+            _shownForms[path].Add(form);
+            form.FormClosed += (sender, e) => _shownForms[path].Remove(form);
+
+            if (dialog)
+            {
+                using (form)
+                {
+                    form.ShowDialog(_formMain);
+                }
+            }
+            else
+            {
+                form.MdiParent = (form as FormStandard)?.ShowAsMdiChild == false ? null : _formMain;
+                form.Show();
+            }
+        }
+
         public void SetBoundsToVisibleScreen()
         {
             var area = Screen.GetWorkingArea(_formMain);
