@@ -306,7 +306,7 @@ namespace LanvaVan.Tests
         [Fact]
         public void StoredPaymentObjectsComeBackLinked()
         {
-            var account = (BankingAccountFinTs)_facade.GetAvailable<BankingAccount>().Single();
+            var account = _facade.GetAvailable<BankingAccount>().OfType<BankingAccountFinTs>().Single();
             Assert.Equal((IBAN, "COBADEFFXXX", "Commerzbank", "Musterverein e.V."), (account.Iban, account.Bic, account.Bank, account.Owner));
             Assert.True(account.IsUsable);
 
