@@ -44,7 +44,7 @@ namespace LanvaVan.Payment.AllocateBankMovements
             this._grid.AllowResizing = C1.Win.C1FlexGrid.AllowResizingEnum.Columns;
             this._grid.AllowSorting = C1.Win.C1FlexGrid.AllowSortingEnum.None;
             this._grid.AutoResize = false;
-            this._grid.ColumnInfo = "26,0,0,0,0,105,Columns:0{Name:\"ColSelect\";AllowEditing:False;Visible:False;}\t1{Nam" +
+            this._grid.ColumnInfo = "26,0,0,0,0,105,Columns:0{Name:\"ColSelect\";DataType:System.Boolean;}\t1{Nam" +
     "e:\"ColEntryDate\";Caption:\"Eingabe\";Format:\"d\";Visible:False;DataType:System.Dat" +
     "eTime;}\t2{Name:\"ColValueDate\";Caption:\"Gültig\";Format:\"d\";DataType:System.DateT" +
     "ime;}\t3{Name:\"ColPurpose\";Caption:\"Verwendungszweck\";Width:180;DataType:System.St" +
@@ -88,7 +88,7 @@ namespace LanvaVan.Payment.AllocateBankMovements
             this._comboBoxOpenItem.Name = "_comboBoxOpenItem";
             this._comboBoxOpenItem.Size = new System.Drawing.Size(216, 27);
             this._comboBoxOpenItem.TabIndex = 2;
-            this._comboBoxOpenItem.MarkDirty += new System.EventHandler(this.ComboBoxOpenItem_SelectedChanged);
+            this._comboBoxOpenItem.SelectedChanged += new System.EventHandler(this.ComboBoxOpenItem_SelectedChanged);
             // 
             // comboBoxAccountType
             // 
@@ -96,7 +96,7 @@ namespace LanvaVan.Payment.AllocateBankMovements
             this._comboBoxAccountType.Name = "_comboBoxAccountType";
             this._comboBoxAccountType.Size = new System.Drawing.Size(160, 26);
             this._comboBoxAccountType.TabIndex = 1;
-            this._comboBoxAccountType.MarkDirty += new System.EventHandler(this.ComboBoxAccountType_SelectedChanged);
+            this._comboBoxAccountType.SelectedChanged += new System.EventHandler(this.ComboBoxAccountType_SelectedChanged);
             // 
             // comboBoxAccountNumber
             // 
@@ -104,7 +104,7 @@ namespace LanvaVan.Payment.AllocateBankMovements
             this._comboBoxAccount.Name = "_comboBoxAccount";
             this._comboBoxAccount.Size = new System.Drawing.Size(216, 27);
             this._comboBoxAccount.TabIndex = 0;
-            this._comboBoxAccount.MarkDirty += new System.EventHandler(this.ComboBoxAccount_SelectedChanged);
+            this._comboBoxAccount.SelectedChanged += new System.EventHandler(this.ComboBoxAccount_SelectedChanged);
             // 
             // ControlBankMovementAllocations
             // 

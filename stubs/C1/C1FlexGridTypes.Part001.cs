@@ -25,7 +25,7 @@ namespace C1.Win.C1FlexGrid
     }
 
     /// <summary>The outline tree: the column that shows the node glyphs and indents.</summary>
-    public class GridTree
+    public partial class GridTree
     {
         private readonly C1FlexGrid _grid;
         private int _column = -1;

@@ -94,7 +94,7 @@ namespace C1.Win.C1FlexGrid
     }
 
     /// <summary>Named cell styles; an unknown name gives null.</summary>
-    public class CellStyleCollection
+    public partial class CellStyleCollection
     {
         private readonly Dictionary<string, CellStyle> _styles = new Dictionary<string, CellStyle>(StringComparer.OrdinalIgnoreCase);
         private readonly C1FlexGrid _grid;

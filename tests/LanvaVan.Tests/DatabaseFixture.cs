@@ -29,7 +29,8 @@ namespace LanvaVan.Tests
             Kernel = Program.Start(new FormMain(), new[] { typeof(Program).Assembly, typeof(PluginTransactionDataFacade).Assembly, typeof(Base.ReportExpenditure.PluginReportExpenditure).Assembly, typeof(PaymentSetting).Assembly,
                                                            typeof(Base.DeleteDraft.PluginDeleteDraft).Assembly, typeof(Base.ReportLockedAccounts.PluginReportLockedAccounts).Assembly,
                                                            typeof(Documents.AdapterLanvaVan.PluginAdapterLanvaVan).Assembly, typeof(Documents.AdapterDmsStarke.PluginAdapterDmsStarke).Assembly,
-                                                           typeof(Documents.AccountExportToExternalDms.PluginAccountExportToExternalDms).Assembly });
+                                                           typeof(Documents.AccountExportToExternalDms.PluginAccountExportToExternalDms).Assembly,
+                                                           typeof(Payment.AllocateBankMovements.PluginAllocateBankMovements).Assembly, typeof(Payment.BankingFacade.PluginBankingFacade).Assembly });
             Created = Kernel.GetPlugin<IPluginDatabaseCreation>().CreateDatabase(Info, Info.UserName, Info.Password);
             using (var connection = MySqlUtil.CreateConnection(Info))
             {
