@@ -44,7 +44,7 @@ namespace LanvaVan.Payment.AllocateBankMovements
             this._grid.AllowResizing = C1.Win.C1FlexGrid.AllowResizingEnum.Columns;
             this._grid.AllowSorting = C1.Win.C1FlexGrid.AllowSortingEnum.None;
             this._grid.AutoResize = false;
-            this._grid.ColumnInfo = "26,0,0,0,0,105,Columns:0{Name:\"ColSelect\";DataType:System.Boolean;}\t1{Nam" +
+            this._grid.ColumnInfo = "26,0,0,0,0,105,Columns:0{Name:\"ColSelect\";Caption:\"\";DataType:System.Boolean;}\t1{Nam" +
     "e:\"ColEntryDate\";Caption:\"Eingabe\";Format:\"d\";Visible:False;DataType:System.Dat" +
     "eTime;}\t2{Name:\"ColValueDate\";Caption:\"Gültig\";Format:\"d\";DataType:System.DateT" +
     "ime;}\t3{Name:\"ColPurpose\";Caption:\"Verwendungszweck\";Width:180;DataType:System.St" +
@@ -70,7 +70,7 @@ namespace LanvaVan.Payment.AllocateBankMovements
     "idth:180;DataType:System.String;}\t22{Name:\"ColTransmissionTimestamp\";Caption:\"Übergabe\";" +
     "Format:\"d\";DataType:System.DateTime;}\t23{Name:\"ColTransmissionNote\";Caption:\"Bemerkung" +
     " zur Übergabe\";Visible:False;DataType:System.String;}\t24{Name:\"ColTransmissionUid\";Capt" +
-    "ion:\"Auftrags-ID\";Visible:False;DataType:System.String;}\t25{Name:\"ColRating\";DataType" +
+    "ion:\"Auftrags-ID\";Visible:False;DataType:System.String;}\t25{Name:\"ColRating\";Caption:\"Bewertung\";DataType" +
     ":System.Double;}}";
             this._grid.DrawMode = C1.Win.C1FlexGrid.DrawModeEnum.OwnerDraw;
             this._grid.ExtendLastCol = true;
@@ -84,6 +84,7 @@ namespace LanvaVan.Payment.AllocateBankMovements
             // 
             // comboBoxOpenItem
             // 
+            this._comboBoxOpenItem.ColumnCount = 5;
             this._comboBoxOpenItem.Location = new System.Drawing.Point(131, 202);
             this._comboBoxOpenItem.Name = "_comboBoxOpenItem";
             this._comboBoxOpenItem.Size = new System.Drawing.Size(216, 27);

@@ -1,10 +1,12 @@
 // Stand-in for ComponentOne's C1FlexGrid (not served): the grid members that the allocation grid of
 // part 006 (ControlBankMovementAllocations) calls, written from its callers: cells by row and column
-// name, the key event of the cell editor, a row's own editing permission, and Boolean cells shown as
-// check boxes that a click, the space bar or Return toggles (an edit with BeforeEdit, ValidateEdit
-// and AfterEdit) instead of opening an editor; the other settings are kept, not acted on.
+// name, the key event of the cell editor, a row's own editing permission, the columns' editors hidden
+// until they edit, and Boolean cells shown as check boxes that a click, the space bar or Return toggles
+// (an edit with BeforeEdit, ValidateEdit and AfterEdit) instead of opening an editor; the other settings
+// are kept, not acted on.
 using System;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace C1.Win.C1FlexGrid
@@ -48,11 +50,15 @@ namespace C1.Win.C1FlexGrid
             InvalidateLayout();
         }
 
-        /// <summary>From the first use of the editor's key event or of a row's editing permission on, the grid honours the row's permission and edits Boolean cells as check boxes.</summary>
+        /// <summary>
+        /// From the first use of the editor's key event or of a row's editing permission on, the grid honours the
+        /// row's permission, keeps the columns' editors hidden until they edit and edits Boolean cells as check boxes.
+        /// </summary>
         internal void EnsureRowEditing()
         {
             if (_rowEditing) return;
             _rowEditing = true;
+            HandleCreated += (sender, e) => Cols.Cast<Column>().Where(c => c.Editor != null && c.Editor != _editor).ToList().ForEach(c => c.Editor.Visible = false);
             BeforeEdit += Grid_BeforeEditRow;
             StartEdit += Grid_StartEditKeyUp;
             LeaveEdit += Grid_LeaveEditKeyUp;
