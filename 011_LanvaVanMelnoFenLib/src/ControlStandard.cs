@@ -380,7 +380,8 @@ namespace LanvaVan.MelnoFen.Lib
         private IEnumerable<TableLayoutPanel> GetTableLayoutPanels(Control control = null)
         {
             control = control ?? this;
-            return control.Controls.OfType<TableLayoutPanel>();
+            // Panels without column styles (their layout stood in designer resources) have no label column.
+            return control.Controls.OfType<TableLayoutPanel>().Where(p => p.ColumnStyles.Count > 0);
         }
         private static void OnControlStandardCreated(ControlStandard control)
         {
