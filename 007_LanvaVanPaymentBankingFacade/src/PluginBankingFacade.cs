@@ -54,7 +54,7 @@ namespace LanvaVan.Payment.BankingFacade
           // whole input list is marked failed so that nothing is sent twice.
           if (PluginModelFacade.Select<InstructionOrder>().ToList().Select(order => order.Instruction).ToList().Intersect(prepared).Any())
           {
-            exportResult.AddFailure(instructions, "Konflikt: Zahlungsanweisung(en) wurde(n) bereits früher ausgeführt.");
+            exportResult.AddFailure(instructions.Where(i => !exportResult.Contains(i)), "Konflikt: Zahlungsanweisung(en) wurde(n) bereits früher ausgeführt.");
           }
           else if (prepared.None())
           {
@@ -88,7 +88,7 @@ namespace LanvaVan.Payment.BankingFacade
             str = "Bei der Übermittlung der Zahlungsanweisung ist ein Fehler aufgetreten:\n{0}";
           else if (!saved)
             str = "Beim Speichern der übermittelten Daten ist ein Fehler aufgetreten.\nMöglicherweise wurde eine Zahlungsanweisung bereits ausgeführt.:\n{0}";
-          exportResult.AddFailure(instructions, string.Format(str, ex.Message));
+          exportResult.AddFailure(instructions.Where(i => !exportResult.Contains(i)), string.Format(str, ex.Message));
           // Only cancels when an export is still pending, so a failed group leaves no prepared
           // state behind for the next group.
           if (pluginBankDataExchange.HasPreparedExport())

@@ -35,6 +35,8 @@ namespace LanvaVan.Payment.Lib
         /// <summary> Je Bankkonto eine Datei mit den Überweisungen und eine mit den Lastschriften (Formate nach DFÜ-Abkommen Anlage 3, Version 3.0). </summary>
         public ExportResult PrepareExport(IEnumerable<Instruction> instructions)
         {
+            // Eine neue Vorbereitung ersetzt eine nicht ausgeführte, etwa nach einem Konflikt.
+            _prepared.Clear();
             var result = new ExportResult();
             foreach (var group in instructions.GroupBy(i => new { Account = (BankingAccountDta)GetBankingAccount(i), Debit = i.IsCorrespondentDebit }))
             {

@@ -29,6 +29,8 @@ namespace LanvaVan.Payment.Lib
 
         public ExportResult PrepareExport(IEnumerable<Instruction> instructions)
         {
+            // Eine neue Vorbereitung ersetzt eine nicht ausgeführte, etwa nach einem Konflikt.
+            _prepared.Clear();
             var result = new ExportResult();
             foreach (var instruction in instructions)
             {
