@@ -380,8 +380,7 @@ namespace LanvaVan.MelnoFen.Lib
         private IEnumerable<TableLayoutPanel> GetTableLayoutPanels(Control control = null)
         {
             control = control ?? this;
-            // Panels without column styles (their layout stood in designer resources) have no label column.
-            return control.Controls.OfType<TableLayoutPanel>().Where(p => p.ColumnStyles.Count > 0);
+            return control.Controls.OfType<TableLayoutPanel>();
         }
         private static void OnControlStandardCreated(ControlStandard control)
         {
