@@ -3,32 +3,16 @@ using LanvaVan.MelnoFen.Lib;
 namespace LanvaVan.MelnoFen.Host
 {
     /// <summary> Die Datenstände der Benutzer; jeder neue Stand wird dem Benutzer angehängt. </summary>
-    public class PluginModelUserData : PluginModel<UserData>
+    public class PluginModelUserData : PluginModelRecord<UserData>
     {
         public PluginModelUserData()
+            : base("user_data", "user:id", "pass_hash:text", "fore_name:text", "sur_name:text")
         {
-            Config = @"<config xmlns=""http://lanvavan.de/DBConfig"">
-  <datamapping name=""id"" type=""Int32"" length=""11""/>
-  <datamapping name=""pass_hash"" type=""VarChar"" length=""27""/>
-  <datamapping name=""name"" type=""VarChar"" length=""100""/>
-  <statement name=""select"">
-    <sql>SELECT id, `user`, pass_hash, fore_name, sur_name, user_creation, time_creation FROM user_data WHERE id > ?last_id ORDER BY id</sql>
-    <datatype column=""last_id"" map=""id""/>
-  </statement>
-  <statement name=""insert"">
-    <sql>INSERT INTO user_data (`user`, pass_hash, fore_name, sur_name, user_creation, time_creation) VALUES <repeat delimiter="", "">(?user, ?pass_hash, ?fore_name, ?sur_name, ?user_creation, NOW())</repeat></sql>
-    <datatype column=""user"" map=""id""/>
-    <datatype column=""pass_hash"" map=""pass_hash""/>
-    <datatype column=""fore_name"" map=""name""/>
-    <datatype column=""sur_name"" map=""name""/>
-    <datatype column=""user_creation"" map=""id""/>
-  </statement>
-</config>";
         }
 
         protected override UserData RowToObject()
         {
-            return new UserData(Read<User>(Reader.GetOrdinal("user")), ReadString(Reader.GetOrdinal("pass_hash")),
+            return new UserData(Read<User>("user"), ReadString(Reader.GetOrdinal("pass_hash")),
                                 ReadString(Reader.GetOrdinal("fore_name")), ReadString(Reader.GetOrdinal("sur_name")));
         }
 

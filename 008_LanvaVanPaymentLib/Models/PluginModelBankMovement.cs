@@ -1,5 +1,6 @@
 using System;
 using LanvaVan.Base.Lib;
+using LanvaVan.MelnoFen.Lib;
 
 namespace LanvaVan.Payment.Lib
 {

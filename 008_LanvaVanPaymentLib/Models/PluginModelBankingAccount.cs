@@ -1,4 +1,5 @@
 using LanvaVan.Base.Lib;
+using LanvaVan.MelnoFen.Lib;
 
 namespace LanvaVan.Payment.Lib
 {

@@ -1,3 +1,5 @@
+using LanvaVan.MelnoFen.Lib;
+
 namespace LanvaVan.Base.Lib
 {
     public class PluginModelAssessment : PluginModelStored<Assessment>

@@ -1,6 +1,6 @@
 using System.Linq;
 
-namespace LanvaVan.Base.Lib
+namespace LanvaVan.MelnoFen.Lib
 {
     /// <summary>
     /// Die Statement-Konfiguration eines Modells über einer Tabelle: select (neuere Zeilen und,
@@ -13,9 +13,9 @@ namespace LanvaVan.Base.Lib
         {
             var names = columns.Select(c => c.Split(':')[0]).ToArray();
             var select = deletable
-                ? $"SELECT t.*, d.id AS id_deletion, d.user_creation AS user_deletion, d.time_creation AS time_deletion FROM {table} t LEFT JOIN {table}_deletion d ON d.target = t.id WHERE ({condition ?? "TRUE"}) AND (t.id &gt; ?last_id OR d.id &gt; ?last_deletion) ORDER BY t.id"
-                : $"SELECT t.* FROM {table} t WHERE ({condition ?? "TRUE"}) AND t.id &gt; ?last_id ORDER BY t.id";
-            var insert = $"INSERT INTO {table} ({string.Join(", ", names.Select(n => "`" + n + "`"))}, user_creation, time_creation) VALUES " +
+                ? $"SELECT t.*, d.id AS id_deletion, d.user_creation AS user_deletion, d.time_creation AS time_deletion FROM `{table}` t LEFT JOIN {table}_deletion d ON d.target = t.id WHERE ({condition ?? "TRUE"}) AND (t.id &gt; ?last_id OR d.id &gt; ?last_deletion) ORDER BY t.id"
+                : $"SELECT t.* FROM `{table}` t WHERE ({condition ?? "TRUE"}) AND t.id &gt; ?last_id ORDER BY t.id";
+            var insert = $"INSERT INTO `{table}` ({string.Join(", ", names.Select(n => "`" + n + "`"))}, user_creation, time_creation) VALUES " +
                          $"<repeat delimiter=\", \">({string.Join(", ", names.Select(n => "?" + n))}, ?user_creation, NOW())</repeat>";
 
             return $@"<config xmlns=""http://lanvavan.de/DBConfig"">

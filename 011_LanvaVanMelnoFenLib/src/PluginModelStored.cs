@@ -1,6 +1,4 @@
-using LanvaVan.MelnoFen.Lib;
-
-namespace LanvaVan.Base.Lib
+namespace LanvaVan.MelnoFen.Lib
 {
     /// <summary>
     /// Basis der Modelle löschbarer Objekte einer Tabelle (siehe <see cref="ModelConfig"/>). Sie
