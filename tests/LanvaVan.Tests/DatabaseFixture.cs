@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 using LanvaVan.Base.Lib;
 using LanvaVan.MelnoFen.Host;
@@ -54,6 +55,11 @@ namespace LanvaVan.Tests
         public bool Created { get; }
 
         public T Get<T>() where T : class => Kernel.GetPlugin<T>();
+
+        /// <summary> The mandatory client 1000 of tests/data. </summary>
+        public IMandatoryClient Client => Get<IPluginModelFacade>().GetAvailable<IMandatoryClient>().Single(c => c.Number == "1000");
+
+        public IAccount Account(string number) => Client.GetAvailableAccountTypes().SelectMany(t => t.GetAvailableAccounts()).Single(a => a.Number == number);
 
         public static object Scalar(string sql)
         {

@@ -26,16 +26,12 @@ namespace LanvaVan.Tests
             Assert.True(db.Get<IPluginAuth>().TryLogin("admin", "LanvaVan1!"));
         }
 
-        private IMandatoryClient Client => _facade.GetAvailable<IMandatoryClient>().Single(c => c.Number == "1000");
-
-        private IAccount Account(string number) => Client.GetAvailableAccountTypes().SelectMany(t => t.GetAvailableAccounts()).Single(a => a.Number == number);
-
         private IEnumerable<AccountingCircle> Circles(TransactionDataEnum data, params string[] accounts)
         {
-            var query = new QueryByDateFieldParameter(Client, null, data, new DateTime(2026, 1, 1), new DateTime(2026, 12, 31));
+            var query = new QueryByDateFieldParameter(_db.Client, null, data, new DateTime(2026, 1, 1), new DateTime(2026, 12, 31));
             foreach (var account in accounts)
             {
-                query.Add(new AccountFilter(Account(account)));
+                query.Add(new AccountFilter(_db.Account(account)));
             }
             return _transactionData.GetAccountingCircles(query);
         }
@@ -44,11 +40,11 @@ namespace LanvaVan.Tests
         public void FacadeServesTheModelWithItsRelations()
         {
             Assert.Equal(2, _facade.GetAvailable<IMandatoryClient>().Count);
-            Assert.Equal(2, Client.GetAvailableMainTypes().Count(t => t.OpenItem));
-            var openItem = (IOpenItemAccount)Account("RE-2025-001");
+            Assert.Equal(2, _db.Client.GetAvailableMainTypes().Count(t => t.OpenItem));
+            var openItem = (IOpenItemAccount)_db.Account("RE-2025-001");
             Assert.Equal("70001", openItem.MainAccount.Number);
-            Assert.Equal(AccountDegree.DEBITOR, Account("MB-2026-01").Degree);
-            Assert.Equal(new[] { "4900", "70002" }, Client.GetAvailableAccountTypes().SelectMany(t => t.GetAvailableAccounts()).Where(a => a.IsLocked).Select(a => a.Number).OrderBy(n => n));
+            Assert.Equal(AccountDegree.DEBITOR, _db.Account("MB-2026-01").Degree);
+            Assert.Equal(new[] { "4900", "70002" }, _db.Client.GetAvailableAccountTypes().SelectMany(t => t.GetAvailableAccounts()).Where(a => a.IsLocked).Select(a => a.Number).OrderBy(n => n));
             Assert.Equal("Euro", _facade.Default<IAccountingUnit>().Name);
         }
 
@@ -64,8 +60,8 @@ namespace LanvaVan.Tests
         [Fact]
         public void BalancesAddUpPerAccount()
         {
-            var query = new QueryByDateParameter(Client) { TransactionData = TransactionDataEnum.VALID };
-            query.Add(new AccountFilter(Account("70001")));
+            var query = new QueryByDateParameter(_db.Client) { TransactionData = TransactionDataEnum.VALID };
+            query.Add(new AccountFilter(_db.Account("70001")));
 
             var balance = _transactionData.GetSimpleBalances(query).Single();
 
@@ -82,9 +78,9 @@ namespace LanvaVan.Tests
             circle.Add(new AccountingCircleData(new DateTime(2026, 4, 1), new DateTime(2026, 4, 1), "RE-2026-003", "Strom März", string.Empty, circle.UserCreation));
             var row = new AccountingCircleRow(circle, 99m, circle.AccountingUnit, 99m);
             circle.Add(row);
-            var openItem = new OpenItemAccount((IMainAccount)Account("70001")) { UserCreation = circle.UserCreation };
-            row.Add(AccountingSide.Debit, Account("4200"));
-            row.Add(AccountingSide.Credit, Account("70001"), openItem);
+            var openItem = new OpenItemAccount((IMainAccount)_db.Account("70001")) { UserCreation = circle.UserCreation };
+            row.Add(AccountingSide.Debit, _db.Account("4200"));
+            row.Add(AccountingSide.Credit, _db.Account("70001"), openItem);
 
             using (var scope = new TransactionScope())
             {
@@ -109,7 +105,7 @@ namespace LanvaVan.Tests
             var unbalanced = new AccountingCircle(_facade.Default<IAccountingUnit>(), null, null, null);
             var row = new AccountingCircleRow(unbalanced, 10m, unbalanced.AccountingUnit, 10m);
             unbalanced.Add(row);
-            row.Add(AccountingSide.Debit, Account("4200"), Account("1200"));
+            row.Add(AccountingSide.Debit, _db.Account("4200"), _db.Account("1200"));
             var result = new AccountingCircleBookingValidator(true, true).Validate(new List<AccountingCircle> { unbalanced });
             Assert.True(result.IsAnyError);
             Assert.Contains("Hauptkonto", AccountingCircleBookingValidatorMessageBuilder.NotAllowToBookToString(result, "Nicht buchbar:"));

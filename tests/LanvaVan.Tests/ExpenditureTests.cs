@@ -25,11 +25,7 @@ namespace LanvaVan.Tests
             Assert.True(db.Get<IPluginAuth>().TryLogin("admin", "LanvaVan1!"));
         }
 
-        private IMandatoryClient Client => _facade.GetAvailable<IMandatoryClient>().Single(c => c.Number == "1000");
-
-        private IAccountType Type(string number) => Client.GetAvailableAccountTypes().Single(t => t.Number == number);
-
-        private IAccount Account(string number) => Client.GetAvailableAccountTypes().SelectMany(t => t.GetAvailableAccounts()).Single(a => a.Number == number);
+        private IAccountType Type(string number) => _db.Client.GetAvailableAccountTypes().Single(t => t.Number == number);
 
         private static T Find<T>(Control form, string name) where T : Control => (T)form.Controls.Find(name, true).Single();
 
@@ -60,10 +56,10 @@ namespace LanvaVan.Tests
         {
             var data = new Expenditure(Type(type), null, begin, end, new List<IAccount>(), new List<IAccount>());
             var transactionData = _db.Get<IPluginTransactionDataFacade>();
-            var query = new QueryByDateFieldParameter(Client, null, TransactionDataEnum.Original, begin, end);
+            var query = new QueryByDateFieldParameter(_db.Client, null, TransactionDataEnum.Original, begin, end);
             query.Add(new AccountFilter(Type(type), true));
             data.AddRange(transactionData.GetAccountingCircles(query).Concat(extra));
-            data.AddRangeOpenItemCircles(transactionData.GetAccountingCircles(new QueryByDateFieldParameter(Client)));
+            data.AddRangeOpenItemCircles(transactionData.GetAccountingCircles(new QueryByDateFieldParameter(_db.Client)));
             return data;
         }
 
@@ -76,8 +72,8 @@ namespace LanvaVan.Tests
             {
                 var row = new AccountingCircleRow(circle, r.Item1, circle.AccountingUnit, r.Item1);
                 circle.Add(row);
-                row.Add(AccountingSide.Debit, r.Item2.Select(Account).ToArray());
-                row.Add(AccountingSide.Credit, r.Item3.Select(Account).ToArray());
+                row.Add(AccountingSide.Debit, r.Item2.Select(_db.Account).ToArray());
+                row.Add(AccountingSide.Credit, r.Item3.Select(_db.Account).ToArray());
             }
             return circle;
         }
@@ -168,7 +164,7 @@ namespace LanvaVan.Tests
         {
             var form = Run("KST", new DateTime(2025, 1, 1), new DateTime(2025, 12, 31));
             var file = Path.Combine(Path.GetTempPath(), "expenditure-test.xlsx");
-            var parameter = new ReportParameterExpenditure { MandatoryClient = Client, AccountType = Type("KST"), FilterLeft = new List<IAccount>(), FilterRight = new List<IAccount>(), Begin = new DateTime(2025, 1, 1), End = new DateTime(2025, 12, 31) };
+            var parameter = new ReportParameterExpenditure { MandatoryClient = _db.Client, AccountType = Type("KST"), FilterLeft = new List<IAccount>(), FilterRight = new List<IAccount>(), Begin = new DateTime(2025, 1, 1), End = new DateTime(2025, 12, 31) };
             var exporter = new ExcelExporterExpenditure(form.DefaultAccountingUnit, parameter, form.GetData()) { Columns = form.VisibleColumns, VisibleColumns = form.VisibleColumns, CompensationVisibility = CompensationVisibility.ClearedInPeriod };
             exporter.SetCollapsed(new List<object>());
             exporter.WriteToExcel(file);

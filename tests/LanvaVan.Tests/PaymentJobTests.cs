@@ -34,11 +34,7 @@ namespace LanvaVan.Tests
             Assert.True(db.Get<IPluginAuth>().TryLogin("admin", "LanvaVan1!"));
         }
 
-        protected IMandatoryClient Client => _facade.GetAvailable<IMandatoryClient>().Single(c => c.Number == "1000");
-
-        protected IAccount Account(string number) => Client.GetAvailableAccountTypes().SelectMany(t => t.GetAvailableAccounts()).Single(a => a.Number == number);
-
-        protected IMainAccount Bank => (IMainAccount)Account("1200");
+        protected IMainAccount Bank => (IMainAccount)_db.Account("1200");
 
         protected BankingAccountFinTs FinTs => _facade.GetAvailable<BankingAccount>().OfType<BankingAccountFinTs>().Single();
 
@@ -241,8 +237,8 @@ namespace LanvaVan.Tests
             circle.Add(new AccountingCircleData(new DateTime(2026, 1, 2), new DateTime(2026, 1, 2), "T-1", "Test", string.Empty, circle.UserCreation));
             var row = new AccountingCircleRow(circle, amount, circle.AccountingUnit, amount);
             circle.Add(row);
-            row.Add(AccountingSide.Debit, Account(debit));
-            row.Add(AccountingSide.Credit, Account(credit));
+            row.Add(AccountingSide.Debit, _db.Account(debit));
+            row.Add(AccountingSide.Credit, _db.Account(credit));
             _db.Get<IPluginTransactionDataFacade>().Book(new List<AccountingCircle> { circle });
         }
 
@@ -280,10 +276,10 @@ namespace LanvaVan.Tests
             Assert.Same(december, Instruction("C0FFEE07").BankMovement);
             // The instruction of February never came from the bank: it was lost and is deleted.
             Assert.DoesNotContain(_facade.GetAvailable<Instruction>(), i => i.Uid == "9F8E7D6C");
-            var circle = _db.Get<IPluginTransactionDataFacade>().GetAccountingCircles(new QueryByDateFieldParameter(Client)).Single(c => c.Id == december.CircleId);
+            var circle = _db.Get<IPluginTransactionDataFacade>().GetAccountingCircles(new QueryByDateFieldParameter(_db.Client)).Single(c => c.Id == december.CircleId);
             Assert.Equal(new[] { "1200" }, circle.GetAccountingRowAccounts(AccountingSide.Credit).Select(r => r.Account.Number));
             Assert.Equal(new[] { "70001", "RE-2026-001" }, circle.GetAccountingRowAccounts(AccountingSide.Debit).Select(r => r.Account.Number));
-            var query = new QueryByDateParameter(Client);
+            var query = new QueryByDateParameter(_db.Client);
             query.Add(new AccountFilter(Bank));
             Assert.Equal(2474.5m, _db.Get<IPluginTransactionDataFacade>().GetSimpleBalances(query).Single().Amount);
         }

@@ -34,11 +34,7 @@ namespace LanvaVan.Tests
             Assert.True(db.Get<IPluginAuth>().TryLogin("admin", "LanvaVan1!"));
         }
 
-        private IMandatoryClient Client => _facade.GetAvailable<IMandatoryClient>().Single(c => c.Number == "1000");
-
-        private IAccount Account(string number) => Client.GetAvailableAccountTypes().SelectMany(t => t.GetAvailableAccounts()).Single(a => a.Number == number);
-
-        private IMainAccount Bank => (IMainAccount)Account("1200");
+        private IMainAccount Bank => (IMainAccount)_db.Account("1200");
 
         private Instruction Instruction(string uid) => _facade.GetAvailable<Instruction>().Single(i => i.Uid == uid);
 
@@ -130,7 +126,7 @@ namespace LanvaVan.Tests
             try
             {
                 // The stored contact, offering only one of the two statement orders.
-                var contact = new BankingContactFinTs(Client);
+                var contact = new BankingContactFinTs(_db.Client);
                 contact.Add(new BankingContactFinTsData(contact, _facade.GetAvailable<BankingContactFinTs>().Single().FinContact.SaveXml().Replace("HKKAZ HKCAZ", segment)));
                 var account = new BankingAccountFinTs(Bank, false, false, contact, "0532013000;GIRO;EUR");
 
@@ -145,7 +141,7 @@ namespace LanvaVan.Tests
                 Assert.Equal(new[] { 1380m, 1440.5m }, result.BankMovements.Select(m => m.Balance));
 
                 // A transfer sent to the bank is booked there and comes with the next statement.
-                var transfer = new Instruction((IOpenItemAccount)Account("RE-2026-001"), null, today, -238m, -238m, new BankContact { Iban = STADTWERKE, Bic = "BYLADEM1001", Owner = "Stadtwerke" }, Bank, "C0FFEE42");
+                var transfer = new Instruction((IOpenItemAccount)_db.Account("RE-2026-001"), null, today, -238m, -238m, new BankContact { Iban = STADTWERKE, Bic = "BYLADEM1001", Owner = "Stadtwerke" }, Bank, "C0FFEE42");
                 var order = UtilSubsembly.CreateSepaRemittOrder(new FinSepaSingRemittBuilder(contact.FinContact), account, transfer);
                 Assert.Contains("0020", FinScriptSendOrder.Execute(null, contact.FinContact, order).Trace);
                 Assert.Equal(("C0FFEE42", -238m, 1202.5m), UtilSubsembly.GetBankMovements(account).BankMovements.Select(m => (m.EndToEndId, m.Amount, m.Balance)).Last());
@@ -162,9 +158,9 @@ namespace LanvaVan.Tests
         {
             var today = DateTime.Today;
             var source = UtilSubsembly.CreateFinAccount("Musterverein e.V.", "37040044", "0532013000", "COBADEFFXXX", IBAN);
-            var salary = new DynamicOpenItemCache().GetOrCreateOpenItem((IMainAccount)Account("70001"), "GH-03", "Gehalt März", string.Empty, string.Empty, today, _db.Get<IPluginAuth>().Current, false);
+            var salary = new DynamicOpenItemCache().GetOrCreateOpenItem((IMainAccount)_db.Account("70001"), "GH-03", "Gehalt März", string.Empty, string.Empty, today, _db.Get<IPluginAuth>().Current, false);
             var stadtwerke = new BankContact { Iban = STADTWERKE, Bic = "BYLADEM1001", Owner = "Stadtwerke Süd" };
-            var power = new Instruction((IOpenItemAccount)Account("RE-2026-001"), null, today.AddDays(-5), -238m, -238m, stadtwerke, Bank, "9F8E7D6C")
+            var power = new Instruction((IOpenItemAccount)_db.Account("RE-2026-001"), null, today.AddDays(-5), -238m, -238m, stadtwerke, Bank, "9F8E7D6C")
             {
                 Purpose = string.Concat(Enumerable.Repeat("Grüße an die Stadtwerke ", 8))
             };
@@ -183,9 +179,9 @@ namespace LanvaVan.Tests
             Assert.EndsWith(" 9F8E7D6C", text);
             Assert.Equal(new[] { "SALA" }, Values(transfer, "Purp"));
 
-            var member = (IOpenItemAccount)Account("MB-2026-01");
+            var member = (IOpenItemAccount)_db.Account("MB-2026-01");
             var meier = new BankContact { Iban = "DE12500105170648489890", Bic = "INGDDEFFXXX", Owner = "Meier, Hans" };
-            var withMandate = new Instruction(member, (IInternalAccount)Account("100"), today, 60m, 60m, meier, Bank, "B0B0B0B0");
+            var withMandate = new Instruction(member, (IInternalAccount)_db.Account("100"), today, 60m, 60m, meier, Bank, "B0B0B0B0");
             var withoutMandate = new Instruction(member, null, today.AddDays(10), 60m, 60m, meier, Bank, "B1B1B1B1");
 
             var debit = Xml(UtilSubsembly.CreateSepaDocumentDirDebit(source, SepaWellKnownMessageInfos.pain008xxx02, "DE98ZZZ09999999999", true, withMandate, withoutMandate));
@@ -215,11 +211,11 @@ namespace LanvaVan.Tests
             Assert.Equal(1m, new InstructionEvidence(movement, Instruction("9F8E7D6C")).Rating);
             Assert.Equal(.01m, new InstructionEvidence(movement, Instruction("A1B2C3D4")).Rating);
 
-            var evidence = new AccountEvidence(movement, (IMainAccount)Account("70001"), new Contact(new[] { new BankContact { Iban = STADTWERKE, Bic = "BYLADEM1001" } }));
+            var evidence = new AccountEvidence(movement, (IMainAccount)_db.Account("70001"), new Contact(new[] { new BankContact { Iban = STADTWERKE, Bic = "BYLADEM1001" } }));
             Assert.Equal(.25m + .01m + .09m, evidence.Rating);
 
             // Number and name of the open item in the purpose, its balance paid, near its due date.
-            evidence.Balance = new SimpleBalance(new[] { Account("RE-2026-001") }, -238m, new DateTime(2026, 1, 20), _facade.Default<IAccountingUnit>());
+            evidence.Balance = new SimpleBalance(new[] { _db.Account("RE-2026-001") }, -238m, new DateTime(2026, 1, 20), _facade.Default<IAccountingUnit>());
             Assert.Equal(.25m + .20m + .30m + .10m + .09m, evidence.Rating);
         }
 
@@ -243,7 +239,7 @@ namespace LanvaVan.Tests
             Assert.False(validator.Validate(circles.Values.ToList()).IsAnyError);
 
             // A discount (Skonto) books its difference to the setting's difference account (8000).
-            var discounted = new Instruction((IOpenItemAccount)Account("RE-2026-001"), null, new DateTime(2026, 2, 18), -238m, -233.24m, Instruction("9F8E7D6C").Target, Bank, "D15C0047")
+            var discounted = new Instruction((IOpenItemAccount)_db.Account("RE-2026-001"), null, new DateTime(2026, 2, 18), -238m, -233.24m, Instruction("9F8E7D6C").Target, Bank, "D15C0047")
             {
                 UserCreation = user
             };
