@@ -19,7 +19,7 @@ using Timer = System.Windows.Forms.Timer;
 
 namespace LanvaVan.Tests
 {
-    /// <summary> What the tests of the payment jobs (parts 006 and 007) share: data, modal windows answered in turn, the stand-in bank and the allocation window. </summary>
+    /// <summary> What the tests of the payment jobs (parts 006 to 008) share: data, modal windows answered in turn, the stand-in bank and the allocation window. </summary>
     public abstract class PaymentJobTestBase
     {
         protected const string IBAN = "DE89370400440532013000";

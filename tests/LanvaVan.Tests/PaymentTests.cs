@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Xml.Linq;
-using System.Xml.Serialization;
 using Bank.Stub;
 using LanvaVan.Base.BookLib;
 using LanvaVan.Base.Lib;
@@ -20,27 +17,13 @@ using Xunit;
 namespace LanvaVan.Tests
 {
     /// <summary> The payment library (part 008) on tests/data/payment.sql, the statement files in tests/data and the stand-in bank. </summary>
-    public class PaymentTests : IClassFixture<DatabaseFixture>
+    public class PaymentTests : PaymentJobTestBase, IClassFixture<DatabaseFixture>
     {
-        private const string IBAN = "DE89370400440532013000";
-        private const string STADTWERKE = "DE02120300000000202051";
-        private readonly DatabaseFixture _db;
-        private readonly IPluginModelFacade _facade;
-
-        public PaymentTests(DatabaseFixture db)
+        public PaymentTests(DatabaseFixture db) : base(db)
         {
-            _db = db;
-            _facade = db.Get<IPluginModelFacade>();
-            Assert.True(db.Get<IPluginAuth>().TryLogin("admin", "LanvaVan1!"));
         }
 
-        private IMainAccount Bank => (IMainAccount)_db.Account("1200");
-
-        private Instruction Instruction(string uid) => _facade.GetAvailable<Instruction>().Single(i => i.Uid == uid);
-
-        private BankingAccountDta Dta(string iban) => new BankingAccountDta(Bank, false, false, $"Girokonto;Musterverein e.V.;37040044;0532013000;Commerzbank;{iban};COBADEFFXXX");
-
-        private static string Data(string file) => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", file);
+        private BankingAccountDta DtaAccount(string iban) => new BankingAccountDta(Bank, false, false, $"Girokonto;Musterverein e.V.;37040044;0532013000;Commerzbank;{iban};COBADEFFXXX");
 
         /// <summary> Job 1: a statement file, read in the format detected, becomes the movements of the banking account. </summary>
         private static BankMovement[] Import(string file, BankingAccount account)
@@ -72,7 +55,7 @@ namespace LanvaVan.Tests
         {
             Assert.Equal(format, FormatBankAccountStatement.Unknown.TryDetectImportFormat(Data(file)));
 
-            var movements = Import(file, Dta(IBAN));
+            var movements = Import(file, DtaAccount(IBAN));
 
             Assert.Equal(new[] { 60m, -45.5m, -238m }, movements.Select(m => m.Amount));
             Assert.Equal(2500m, movements[0].PreBalance);
@@ -111,18 +94,7 @@ namespace LanvaVan.Tests
                                                          Bic = "BYLADEM1001", EndToEndId = "STW-4711", Mandate = "M-1", Creditor = "DE98ZZZ09999999999", Purpose = "RE-2026-001 Strom Januar" });
             held.Movements.Add(new BankAccountMovement { EntryDate = today.AddDays(-3), ValueDate = today.AddDays(-3), Amount = 60.5m, Name = "Meier, Hans", Iban = "DE12500105170648489890",
                                                          Bic = "INGDDEFFXXX", Purpose = "Mitgliedsbeitrag MB-2026-01 Meier, dazu die Umlage fuer den Sommer 2026" });
-            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "lanvavan-bank-" + Guid.NewGuid())).FullName;
-            using (var stream = File.Create(Path.Combine(folder, IBAN + ".xml")))
-            {
-                new XmlSerializer(typeof(BankAccount)).Serialize(stream, held);
-            }
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            Environment.SetEnvironmentVariable("LANVAVAN_BANK_PORT", port.ToString());
-            var bank = new StandInBank(port, folder);
-            bank.Start();
+            var bank = StartBank(held, out var folder);
             try
             {
                 // The stored contact, offering only one of the two statement orders.
@@ -205,7 +177,7 @@ namespace LanvaVan.Tests
         [Fact]
         public void MovementIsRatedAgainstInstructionsAndOpenItems()
         {
-            var movement = Import("statement.camt053.xml", Dta(IBAN)).Last();
+            var movement = Import("statement.camt053.xml", DtaAccount(IBAN)).Last();
 
             // End-to-end id, amount, execution date and bank match the transmitted instruction; the other one only shares the bank.
             Assert.Equal(1m, new InstructionEvidence(movement, Instruction("9F8E7D6C")).Rating);
@@ -227,7 +199,7 @@ namespace LanvaVan.Tests
             var validator = new AccountingCircleBookingValidator(true, true);
 
             // The stored movements come again in the bank's notation (account number instead of IBAN, purpose in lines); only the transfer is new.
-            var fresh = _facade.Select<BankMovement>().GetNewBankMovements(Import("statement.mt940", Dta(IBAN)).ToList());
+            var fresh = _facade.Select<BankMovement>().GetNewBankMovements(Import("statement.mt940", DtaAccount(IBAN)).ToList());
             var transfer = Assert.Single(fresh);
             Assert.Equal("9F8E7D6C", transfer.EndToEndId);
 
@@ -283,7 +255,7 @@ namespace LanvaVan.Tests
         [Fact]
         public void BalanceContinuityIsCheckedAndRecomputed()
         {
-            var movements = Import("statement.mt940", Dta(IBAN));
+            var movements = Import("statement.mt940", DtaAccount(IBAN));
             Assert.True(UtilSubsembly.IsEntryDateContinuing(movements, new DateTime(2026, 2, 1)));
             Assert.False(UtilSubsembly.IsEntryDateContinuing(movements, new DateTime(2026, 2, 7)));
 
