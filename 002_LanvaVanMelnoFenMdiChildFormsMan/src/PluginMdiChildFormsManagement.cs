@@ -1,8 +1,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using MelnoFen.Kernel.Attributes;
 using LanvaVan.MelnoFen.Lib;
@@ -225,6 +227,30 @@ namespace LanvaVan.MelnoFen.MdiChildFormsManagement {
 
     #region Verwaltungs- / Hilfsmethoden
     
+    /// <summary>
+    /// Under Mono the MDI window manager of a docked form stays subscribed to the form's events
+    /// after MdiParent = null and throws at the form's next move. Its handlers are removed before
+    /// the form is undocked. Under .NET a form has no such manager and nothing is removed.
+    /// </summary>
+    static void DetachMonoMdiWindowManager(Form form) {
+      const BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
+      object manager = typeof(Form).GetField("window_manager", flags)?.GetValue(form);
+      if (manager is null) {
+        return;
+      }
+      var events = (EventHandlerList) typeof(Component).GetProperty("Events", flags).GetValue(form);
+      for (object entry = typeof(EventHandlerList).GetField("_head", flags).GetValue(events); entry is not null;
+           entry = entry.GetType().GetField("_next", flags).GetValue(entry)) {
+        object key = entry.GetType().GetField("_key", flags).GetValue(entry);
+        var handler = (Delegate) entry.GetType().GetField("_handler", flags).GetValue(entry);
+        foreach (Delegate subscriber in handler?.GetInvocationList() ?? new Delegate[0]) {
+          if (subscriber.Target == manager) {
+            events.RemoveHandler(key, subscriber);
+          }
+        }
+      }
+    }
+
     void SaveBoundsFormManagement(FormManagement form) {
       // Only Normal-state bounds are stored, so a minimized or maximized size never replaces them.
       if (form.Created && !form.IsDisposed && form.WindowState == FormWindowState.Normal) {
@@ -260,6 +286,7 @@ namespace LanvaVan.MelnoFen.MdiChildFormsManagement {
     void SetMdiParent(FormStandard form) {
       if (form.MdiParent is not null) {
         // Von MDI-Parent abkoppeln
+        DetachMonoMdiWindowManager(form);
         form.MdiParent = null;
         form.ShowAsMdiChild = false;
       } else {

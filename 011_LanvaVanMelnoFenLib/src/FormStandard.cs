@@ -21,6 +21,7 @@ namespace LanvaVan.MelnoFen.Lib
         private readonly ToolStripProgressBar _progressBar = new ToolStripProgressBar { Visible = false };
         private readonly ToolStripButton _buttonCancel = new ToolStripButton("Abbrechen") { Visible = false };
         private int _updating;
+        private bool _loaded;
         private INumberNameDescriptionObject _currentUserView;
 
         /// <summary> Wird für jedes neu erzeugte Fenster ausgelöst. </summary>
@@ -197,6 +198,16 @@ namespace LanvaVan.MelnoFen.Lib
         protected virtual bool SelectControl(int index)
         {
             return false;
+        }
+
+        /// <summary> Load nur einmal: Mono löst es bei jedem neu erzeugten Fensterhandle erneut aus, etwa wenn das Andocken MdiParent wechselt. </summary>
+        protected override void OnLoad(EventArgs e)
+        {
+            if (!_loaded)
+            {
+                _loaded = true;
+                base.OnLoad(e);
+            }
         }
 
         protected override void OnKeyDown(KeyEventArgs e)

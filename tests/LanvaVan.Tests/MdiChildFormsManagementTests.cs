@@ -124,16 +124,16 @@ namespace LanvaVan.Tests
             Assert.Empty(_management.GetAll<FormStandard>());
         }
 
-        /// <summary>
-        /// Each form is docked or undocked only once and not shown: under Mono a form undocked from the
-        /// main window throws from Mono's MDI window manager at its next move or resize.
-        /// </summary>
         [Fact]
         public void CtrlShiftWDocksOrUndocksAndTheChoiceIsKeptPerFormClass()
         {
-            var docked = new FormA { MdiParent = _program.FormMain };
+            var docked = Open<FormA>("A");
             docked.Press(Keys.Control | Keys.Shift | Keys.W);
             Assert.Null(docked.MdiParent);
+            docked.Bounds = new Rectangle(40, 40, 300, 200);
+            Application.DoEvents();
+            Assert.True(docked.Visible && docked.TopLevel);
+            Assert.Equal(new[] { docked }, _management.GetAll<FormA>());
             Settings.Default.Reload();
             Assert.False(Settings.Default.MdiChildStateStorage[typeof(FormA).FullName]);
 
